@@ -1,0 +1,774 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Calvolor
+{
+    partial class World : DrawableGameComponent
+    {
+        public cashSprite[] cashEntities;
+
+        public trapTile[] trapList;
+
+        public float scaleMultiplier;
+
+        public Random rnd;
+
+        public struct cashSprite
+        {
+            public float time;
+            public bool bActive;
+            public Vector2 location;
+
+            public float scale;
+            public float verticalSpeed;
+
+        }
+
+        public struct trapTile
+        {
+            public int x, y;
+            public bool alive;
+
+        }
+
+        private Color[] colorTable;
+
+        //***************************************
+        private List<Entity> entlist;
+        //***************************************
+
+        protected override void UnloadContent()     // Called when graphics resources need to be unloaded. Override this method to unload any game-specific graphics resources.
+        {
+            bShutDownThreads = true;
+        }
+
+
+        public override void Update(GameTime gameTime)     // Allows the game component to update itself.
+        {
+            timeRelic -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+            timeKey -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+            timeExit -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+            timeScroll -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+            timeTitle -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+
+            for (int i = 0; i < 64; i++)
+            {
+                if (cashEntities[i].bActive == true)
+                {
+                    cashEntities[i].location += new Vector2(((rnd.Next(16)) - 8) * (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005), 
+                        (-cashEntities[i].verticalSpeed) * (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005));
+                    cashEntities[i].time -= (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+                    if (cashEntities[i].time <= 0)
+                        cashEntities[i].bActive = false;
+                }
+            }
+
+            //
+            // Hide Sand Tiles
+            //
+            for (int i = 0; i < width; i++)
+            {
+                if (current_map[i] == 32)
+                {
+                    bool bAny = false;
+                    for (int j = 0; j < entlist.Count; j++)
+                    {
+                        if(entlist[j].Location.Y < 32 * 5)
+                            if(entlist[j].Location.X >= i * 160 && entlist[j].Location.X < (i + 1) * 160)
+                            {
+                                bAny = true;
+                            }
+                    }
+                    if(bAny == false)
+                    {
+                        current_map[i] = 66;
+                    }
+                }
+            }
+        }
+        //
+        //
+        //
+        public void Draw(SpriteBatch spriteBatch)
+        {
+            // Draw Outdoors BG for outdoors
+            if (bOverWorld == true && roomIndex == 0)
+            {
+                spriteBatch.Draw(overworldOutdoorBG, Vector2.Zero, Color.White);
+            }
+
+            if (width > 0)
+            {
+                Rectangle rectangle = new Rectangle();
+                Rectangle floorSourceRect = new Rectangle();
+
+                floorSourceRect.Width = (int)(16.0f);
+                floorSourceRect.Height = (int)(16.0f);
+
+                rectangle.Width = (int)(80 * scaleMultiplier);
+                rectangle.Height = (int)(64 * scaleMultiplier);
+
+                for (int k = 0; k < height; k++)
+                {
+                    for (int i = width - 1; i >= 0; i--)
+                    {
+                        rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                        rectangle.Y = offset_y + (k - 3) * (int)(16 * scaleMultiplier);
+
+                        if (current_map[k * width + i] == 0 ||
+                            current_map[k * width + i] == 10 ||
+                            current_map[k * width + i] == 20 ||
+                            current_map[k * width + i] == 40 ||
+                            current_map[k * width + i] == 50 ||
+                            current_map[k * width + i] == 32 ||
+                            current_map[k * width + i] == 65 ||
+                            current_map[k * width + i] == 31)
+                        {
+                            rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                            rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+                            floorSourceRect.X = i * 16;
+                            floorSourceRect.Y = k * 16;
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(16 * scaleMultiplier);
+
+                            //Draw Sand Tile from Texture for 3D effect
+                            spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
+
+                            if (bOverWorld == false)
+                            {
+                                spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
+                            }
+                            else
+                            {
+                                spriteBatch.Draw(museumTiles[0], rectangle, Color.White);
+                            }
+
+                            for (int x = 0; x < 64; x++ )
+                            {
+                                if (trapList[x].x == i && trapList[x].y == k && trapList[x].alive == true)
+                                {
+                                    // Dead
+                                    spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.SlateGray);
+
+                                    // Dead
+                                    spriteBatch.Draw(floorTileOverlay, rectangle, Color.WhiteSmoke);
+
+                                }
+                            }
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+
+                        }
+
+                        // Colour Dots Maze Floors
+                        if (current_map[k * width + i] >= 1 &&
+                            current_map[k * width + i] < 1 + 7)
+                        {
+                            rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                            rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+                            floorSourceRect.X = i * 16;
+                            floorSourceRect.Y = k * 16;
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(16 * scaleMultiplier);
+
+                            //Draw Sand Tile from Texture for 3D effect
+                            spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
+                            spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
+                            //Draw Dot
+                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 1]);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+
+                        }
+
+                        // Colour Dots Maze Floors
+                        if (current_map[k * width + i] >= 11 &&
+                            current_map[k * width + i] < 11 + 7)
+                        {
+                            rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                            rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+                            floorSourceRect.X = i * 16;
+                            floorSourceRect.Y = k * 16;
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(16 * scaleMultiplier);
+
+                            //Draw Sand Tile from Texture for 3D effect
+                            spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
+                            spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
+                            //Draw Dot
+                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 11]);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+
+                        }
+
+                        // Colour Dots Maze Floors
+                        if (current_map[k * width + i] >= 21 &&
+                            current_map[k * width + i] < 21 + 7)
+                        {
+                            rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                            rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+                            floorSourceRect.X = i * 16;
+                            floorSourceRect.Y = k * 16;
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(16 * scaleMultiplier);
+
+                            //Draw Sand Tile from Texture for 3D effect
+                            spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
+                            spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
+                            //Draw Dot
+                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 21]);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+
+                        }
+
+                        // Colour Dots Maze Floors
+                        if (current_map[k * width + i] >= 41 &&
+                            current_map[k * width + i] < 41 + 7)
+                        {
+                            rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                            rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+                            floorSourceRect.X = i * 16;
+                            floorSourceRect.Y = k * 16;
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(16 * scaleMultiplier);
+
+                            //Draw Sand Tile from Texture for 3D effect
+                            spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
+                            spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
+                            //Draw Dot
+                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 41]);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+
+                        }
+
+                        // Colour Dots Maze Floors
+                        if (current_map[k * width + i] >= 51 &&
+                            current_map[k * width + i] < 51 + 7)
+                        {
+                            rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                            rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+                            floorSourceRect.X = i * 16;
+                            floorSourceRect.Y = k * 16;
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(16 * scaleMultiplier);
+
+                            //Draw Sand Tile from Texture for 3D effect
+                            spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
+                            spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
+                            //Draw Dot
+                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 51]);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+
+                        }
+
+                        if (current_map[k * width + i] == 100)
+                        {
+                            spriteBatch.Draw(tileTexList[2], rectangle, Color.White);
+                        }
+
+                        if (current_map[k * width + i] == 150)
+                        {
+                            spriteBatch.Draw(tileTexList[2], rectangle, Color.BurlyWood);
+                        }
+
+
+                        // Vase
+                        if (current_map[k * width + i] == 200)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+
+                            if (current_map[(k - 2) * width + i + 2] == 31)
+                            {
+                                rectangle.Y -= (int)(32 * scaleMultiplier);
+                                rectangle.Height += (int)(32 * scaleMultiplier);
+
+                                floorSourceRect.X = rnd.Next(80);
+                                floorSourceRect.Y = 0;
+                                floorSourceRect.Width = 80;
+                                floorSourceRect.Height = 96;
+
+                                spriteBatch.Draw(glowRoomSprite, rectangle, floorSourceRect, Color.White);
+                                floorSourceRect.Width = 16;
+                                floorSourceRect.Height = 16;
+                            }
+                        }
+
+                        // Vase
+                        if (current_map[k * width + i] == 300)
+                        {
+                            spriteBatch.Draw(tileTexList[4], rectangle, Color.White);
+                            if (timeRelic > 0)
+                            {
+                                rectangle.Y -= (int)(32 * scaleMultiplier);
+                                rectangle.Height += (int)(32 * scaleMultiplier);
+
+                                floorSourceRect.X = rnd.Next(80);
+                                floorSourceRect.Y = 0;
+                                floorSourceRect.Width = 80;
+                                floorSourceRect.Height = 96;
+                                spriteBatch.Draw(glowRoomSprite, rectangle, floorSourceRect, Color.LightGray);
+                                floorSourceRect.Width = 16;
+                                floorSourceRect.Height = 16;
+                            }
+                        }
+
+                        // Vase
+                        if (current_map[k * width + i] == 400)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            if (timeScroll > 0)
+                            {
+                                rectangle.Y -= (int)(32 * scaleMultiplier);
+                                rectangle.Height += (int)(32 * scaleMultiplier);
+
+                                floorSourceRect.X = rnd.Next(80);
+                                floorSourceRect.Y = 0;
+                                floorSourceRect.Width = 80;
+                                floorSourceRect.Height = 96;
+                                spriteBatch.Draw(glowRoomSprite, rectangle, floorSourceRect, Color.White);
+                                floorSourceRect.Width = 16;
+                                floorSourceRect.Height = 16;
+                            }
+                        }
+
+
+                        if (current_map[k * width + i] == 701 ||
+                            current_map[k * width + i] == 702)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                        }
+
+                        // Exit
+                        if (current_map[k * width + i] == 500)
+                        {
+                            if (unlocked == 2)
+                            {
+                                spriteBatch.Draw(tileTexList[8], rectangle, Color.White);
+                            }
+                            else
+                            {
+                                spriteBatch.Draw(tileTexList[7], rectangle, Color.White);
+                            }
+                            if (timeExit > 0 || unlocked >= 1)
+                            {
+                                rectangle.Y -= (int)(32 * scaleMultiplier);
+                                rectangle.Height += (int)(32 * scaleMultiplier);
+
+                                floorSourceRect.X = rnd.Next(80);
+                                floorSourceRect.Y = 0;
+                                floorSourceRect.Width = 80;
+                                floorSourceRect.Height = 96;
+
+                                if (unlocked == 1)
+                                {
+                                    for (int x = 0; x < entlist.Count; x++)
+                                    {
+                                        if (entlist[x].bGotKey == true)
+                                        {
+                                            spriteBatch.Draw(glowRoomSprite, rectangle, floorSourceRect, Color.White);
+                                        }
+                                    }
+                                }
+                                if (unlocked == 2)
+                                {
+                                    spriteBatch.Draw(glowRoomSprite, rectangle, floorSourceRect, Color.White);
+                                }
+
+                                floorSourceRect.Width = 16;
+                                floorSourceRect.Height = 16;
+                            }
+
+
+                        }
+
+                        // Top Switch
+                        if (current_map[k * width + i] == 600)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+
+                            // Treasure
+                            Rectangle treasureRect = new Rectangle();
+
+                            treasureRect.Width = (int)(16 * scaleMultiplier);
+                            treasureRect.Height = (int)(17 * scaleMultiplier);
+                            treasureRect.X = rectangle.X + (int)(16 * scaleMultiplier);
+                            treasureRect.Y = rectangle.Y;
+                            spriteBatch.Draw(
+                                treasureList[current_map[(k - 1) * width + i] - 900],
+                                treasureRect, Color.White);
+
+                            treasureRect.X += (int)(16 * scaleMultiplier);
+                            spriteBatch.Draw(
+                                treasureList[current_map[(k - 2) * width + i] - 900],
+                                treasureRect, Color.White);
+
+                            treasureRect.X += (int)(16 * scaleMultiplier);
+                            spriteBatch.Draw(
+                                treasureList[current_map[(k - 3) * width + i] - 900],
+                                treasureRect, Color.White);
+                        }
+
+                        if (current_map[k * width + i] == 700)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                        }
+
+                        if (current_map[k * width + i] == 703)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                        }
+
+                        if (current_map[k * width + i] == 800)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.Pink);
+                        }
+
+                        if (current_map[k * width + i] == 1900)
+                        {
+                            spriteBatch.Draw(tileTexList[6], rectangle, Color.Blue);
+                        }
+                    }
+                }
+                //
+                // Second Layer (Tall Thing etc).
+                //
+                for (int k = 0; k < height; k++)
+                {
+                    for (int i = 0; i < width; i++)
+                    {
+                        rectangle.X = offset_x + i * (int)(16 * scaleMultiplier);
+                        rectangle.Y = offset_y + k * (int)(16 * scaleMultiplier);
+
+                        if (current_map[k * width + i] == 31 ||
+                            current_map[k * width + i] >= 20 &&
+                            current_map[k * width + i] < 20 + 8)
+                        {
+
+                            floorSourceRect.X = 0;
+                            floorSourceRect.Y = 0;
+                            // Increase screen space only
+                            rectangle.Y -= (int)(14 * scaleMultiplier);
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(30 * scaleMultiplier);
+                            spriteBatch.Draw(keySprite, rectangle, Color.White);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+                        }
+
+                        if (current_map[k * width + i] == 30)
+                        {
+                            floorSourceRect.X = 0;
+                            floorSourceRect.Y = 0;
+                            // Increase screen space only
+                            rectangle.X -= (int)(10 * scaleMultiplier);
+                            rectangle.Y -= (int)(4 * scaleMultiplier);
+                            rectangle.Width = (int)(37 * scaleMultiplier);
+                            rectangle.Height = (int)(18 * scaleMultiplier);
+                            spriteBatch.Draw(scrollSprite, rectangle, Color.White);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+                        }
+
+                        if (current_map[k * width + i] >= 10 &&
+                            current_map[k * width + i] < 10 + 8)
+                        {
+                            floorSourceRect.X = 0;
+                            floorSourceRect.Y = 0;
+                            // Increase screen space only
+                            rectangle.Y -= (int)(14 * scaleMultiplier);
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(30 * scaleMultiplier);
+                            spriteBatch.Draw(keySprite, rectangle, Color.White);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+                        }
+
+                        if (current_map[k * width + i] >= 40 &&
+                            current_map[k * width + i] < 40 + 8)
+                        {
+                            floorSourceRect.X = 0;
+                            floorSourceRect.Y = 0;
+                            // Increase screen space only
+                            rectangle.X -= (int)(4 * scaleMultiplier);
+                            rectangle.Y -= (int)(14 * scaleMultiplier);
+                            rectangle.Width = (int)(24 * scaleMultiplier);
+                            rectangle.Height = (int)(24 * scaleMultiplier);
+                            spriteBatch.Draw(heartSprite, rectangle, Color.White);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+                        }
+
+
+                        //
+                        // ANKH
+                        //
+                        if (current_map[k * width + i] >= 50 &&
+                            current_map[k * width + i] < 50 + 8)
+                        {
+                            floorSourceRect.X = 0;
+                            floorSourceRect.Y = 0;
+                            // Increase screen space only
+                            rectangle.Y -= (int)(14 * scaleMultiplier);
+                            rectangle.Width = (int)(16 * scaleMultiplier);
+                            rectangle.Height = (int)(30 * scaleMultiplier);
+                            spriteBatch.Draw(ankhSprite, rectangle, Color.White);
+
+                            rectangle.Width = (int)(80 * scaleMultiplier);
+                            rectangle.Height = (int)(64 * scaleMultiplier);
+                        }
+
+                    }
+                }
+                
+
+                floorSourceRect.Width = 16;
+                floorSourceRect.Height = 16;
+                for (int boo = 0; boo < entlist.Count; boo++)
+                {
+                    if(entlist[boo].lives > 0 && entlist[boo].bSafe == false)
+                    {
+                        float x = ((entlist[boo].Location.X) / 10.0f) * scaleMultiplier;
+                        float y = ((entlist[boo].Location.Y - 32 * 5) / 10.0f) * scaleMultiplier;
+
+                        rectangle.X = (int)x + offset_x;
+                        rectangle.Y = (int)y + offset_y;
+                        rectangle.Width = (int)(16 * scaleMultiplier);
+                        rectangle.Height = (int)(32 * scaleMultiplier);
+
+                        // Baddies
+
+                        if(entlist[boo].bBaddy)
+                        {
+                            // baddy
+                            if (entlist[boo].type == (int)Room.EntityType.BAKER)
+                            {
+                                spriteBatch.Draw(baddySpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                            }
+
+                            // Sword
+                            if (entlist[boo].type == (int)Room.EntityType.SWORD)
+                            {
+                                spriteBatch.Draw(bladeSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                            }
+
+                            // Crocodile Monster
+                            if (entlist[boo].type == (int)Room.EntityType.LOUGAN)
+                            {
+                                if(entlist[boo].dir == Room.Dirs.RIGHT || entlist[boo].dir == Room.Dirs.LEFT)
+                                {
+                                    rectangle.Width *= 2;
+                                }
+
+                                rectangle.X -= (int)(4 * scaleMultiplier);
+                                rectangle.Y -= (int)(4 * scaleMultiplier);
+                                rectangle.Width += (int)(8 * scaleMultiplier);
+                                rectangle.Height += (int)(8 * scaleMultiplier);
+
+                                spriteBatch.Draw(crocSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                            }
+
+
+                            // snake
+                            if (entlist[boo].type == (int)Room.EntityType.SNAKE)
+                            {
+                                if (entlist[boo].dir == Room.Dirs.RIGHT || entlist[boo].dir == Room.Dirs.LEFT)
+                                {
+                                    rectangle.X -= (int)(8 * scaleMultiplier);
+                                    rectangle.Width *= 2;
+                                }
+
+                                spriteBatch.Draw(snakeSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                            }
+
+                            // Bat
+                            if (entlist[boo].type == (int)Room.EntityType.BAT)
+                            {
+                                rectangle.X -= (int)(4 * scaleMultiplier);
+                                rectangle.Y -= (int)(4 * scaleMultiplier);
+                                rectangle.Width += (int)(8 * scaleMultiplier);
+                                rectangle.Height += (int)(8 * scaleMultiplier);
+
+                                spriteBatch.Draw(batSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                            }
+                        }
+
+                            // Bikini Vixen !!!
+                            else if (entlist[boo].type == (int)Room.EntityType.HARMON)
+                            {
+                                rectangle.X -= (int)(4 * scaleMultiplier);
+                                rectangle.Y -= (int)(4 * scaleMultiplier);
+                                rectangle.Width += (int)(8 * scaleMultiplier);
+                                rectangle.Height += (int)(8 * scaleMultiplier);
+
+                                spriteBatch.Draw(bikiniSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+
+
+                                spriteBatch.Draw(bikiniOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
+                                    colorTable[entlist[boo].dotNumber -1]);
+                            }
+
+                            else        // Start Drawing Good Guys
+                            {
+                                if (entlist[boo].bGotScroll == true)
+                                {
+                                    rectangle.X -= (int)(16 * scaleMultiplier);
+                                    rectangle.Y -= (int)(8 * scaleMultiplier);
+                                    rectangle.Width += (int)(32 * scaleMultiplier);
+                                    rectangle.Height += (int)(16 * scaleMultiplier);
+                                    spriteBatch.Draw(glowSprite, rectangle, Color.White);
+                                    rectangle.X = (int)x + offset_x;
+                                    rectangle.Y = (int)y + offset_y;
+                                    rectangle.Width = (int)(16 * scaleMultiplier);
+                                    rectangle.Height = (int)(32 * scaleMultiplier);
+
+
+                                    if (entlist[boo].type == (int)Room.EntityType.YAWEL_ENEMY)
+                                    {
+                                        spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                        spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
+                                            colorTable[entlist[boo].dotNumber - 1]);
+                                    }
+
+                                    // Apologies for this.
+                                    if (entlist[boo].type == (int)Room.EntityType.LARA)
+                                    {
+                                        rectangle.X -= (int)(4 * scaleMultiplier);
+                                        rectangle.Y -= (int)(4 * scaleMultiplier);
+                                        rectangle.Width += (int)(8 * scaleMultiplier);
+                                        rectangle.Height += (int)(8 * scaleMultiplier);
+
+                                        spriteBatch.Draw(laraSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
+                                            colorTable[entlist[boo].dotNumber - 1]);
+                                    }
+
+                                    spriteBatch.DrawString(gameFont, string.Format("{0}", (int)entlist[boo].timeScroll),
+                                        new Vector2(rectangle.X, rectangle.Y - 10 * scaleMultiplier), Color.White,
+                                        0, new Vector2(0, 0), new Vector2(0.5f, 0.5f), SpriteEffects.None, 0.0f);
+                                }
+                                else
+                                {
+                                    byte alpha = 0xFF;
+
+                                    if (entlist[boo].timeRecovering > 0.0f)
+                                    {
+
+                                        if ((int)(entlist[boo].timeRecovering * 10) % 2 == 0)
+                                        {
+                                            alpha = 0x80;
+                                        }
+                                        else
+                                        {
+                                            alpha = 0x40;
+                                        }
+                                    }
+
+                                    if (entlist[boo].type == (int)Room.EntityType.YAWEL_ENEMY)
+                                    {
+                                        spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, alpha));
+                                        spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
+                                            new Color(colorTable[entlist[boo].dotNumber - 1].R, colorTable[entlist[boo].dotNumber - 1].G, colorTable[entlist[boo].dotNumber - 1].B, alpha));
+                                    }
+
+                                    // Apologies for this.
+                                    if (entlist[boo].type == (int)Room.EntityType.LARA)
+                                    {
+                                        rectangle.X -= (int)(4 * scaleMultiplier);
+                                        rectangle.Y -= (int)(4 * scaleMultiplier);
+                                        rectangle.Width += (int)(8 * scaleMultiplier);
+                                        rectangle.Height += (int)(8 * scaleMultiplier);
+
+                                        spriteBatch.Draw(laraSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, alpha));
+                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
+                                            new Color(colorTable[entlist[boo].dotNumber - 1].R, colorTable[entlist[boo].dotNumber - 1].G, colorTable[entlist[boo].dotNumber - 1].B, alpha));
+                                    }
+                                }
+                            }
+                    }
+                }
+
+                //
+                // Draw Sparkles as well at this layer
+                //
+                for (int kk = 0; kk < 64; kk++)
+                {
+                    if (cashEntities[kk].bActive == true)
+                    {
+                        float alphaFloat = 250 - 50 * cashEntities[kk].time;
+
+                        rectangle.X = (int)(cashEntities[kk].location.X * scaleMultiplier) + offset_x;
+                        rectangle.Y = (int)(cashEntities[kk].location.Y * scaleMultiplier) + offset_y;
+                        rectangle.Width = 16;
+                        rectangle.Height = 16;
+
+
+                        spriteBatch.GraphicsDevice.RenderState.AlphaBlendEnable = true;
+
+                        spriteBatch.DrawString(gameFont, "$",
+                            new Vector2(rectangle.X, rectangle.Y),
+                            new Color(255, 255, 255, alphaFloat),
+                            0, new Vector2(0, 0), cashEntities[kk].scale,
+                            SpriteEffects.None, 0.0f);
+
+                        spriteBatch.GraphicsDevice.RenderState.AlphaBlendEnable = false;
+                    }
+                }
+
+                //
+                // Draw Title
+                //
+                if (timeTitle > 0 && titleString != null)
+                {
+                    Vector2 fontSize;
+
+                    fontSize = levelFont.MeasureString(titleString);
+
+                    spriteBatch.DrawString(levelFont, titleString,
+                        new Vector2(640 + 4, 360 + 4),
+                        Color.Black,
+                        0, new Vector2(fontSize.X / 2, fontSize.Y / 2), 2, SpriteEffects.None, 0.0f);
+                    spriteBatch.DrawString(levelFont_a, titleString,
+                        new Vector2(640 + 4, 360 + 4),
+                        Color.Black,
+                        0, new Vector2(fontSize.X / 2, fontSize.Y / 2), 2, SpriteEffects.None, 0.0f);
+                    spriteBatch.DrawString(levelFont, titleString,
+                        new Vector2(640, 360),
+                        Color.DarkGray,
+                        0, new Vector2(fontSize.X / 2, fontSize.Y / 2), 2, SpriteEffects.None, 0.0f);
+                    spriteBatch.DrawString(levelFont_a, titleString,
+                        new Vector2(640, 360),
+                        Color.DarkGray,
+                        0, new Vector2(fontSize.X / 2, fontSize.Y / 2), 2, SpriteEffects.None, 0.0f);
+                    spriteBatch.DrawString(levelFont_a, titleString,
+                        new Vector2(640, 360),
+                        Color.Red,
+                        0, new Vector2(fontSize.X / 2, fontSize.Y / 2), 2, SpriteEffects.None, 0.0f);
+                    spriteBatch.DrawString(levelFont, titleString,
+                        new Vector2(640, 360),
+                        Color.Yellow,
+                        0, new Vector2(fontSize.X / 2, fontSize.Y / 2), 2, SpriteEffects.None, 0.0f);
+
+                }
+            }
+        }
+    }
+}
