@@ -143,9 +143,7 @@ namespace Calvolor
             Rectangle r = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
             SpriteBatch sb = ScreenManager.SpriteBatch;
-            sb.Begin(SpriteBlendMode.AlphaBlend,SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            sb.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
             
             sb.Draw(bg, r, Color.White);
             

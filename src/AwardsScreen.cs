@@ -379,7 +379,7 @@ namespace Calvolor
             Vector2 titlePosition = new Vector2(640, 72);
             // The title fades with TransitionAlpha and rises by up to 100 pixels during the
             // transition.
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
             titlePosition.Y -= transitionOffset * 100;
             spriteBatch.Draw(titleTexture, titlePosition, titleColor);

@@ -93,7 +93,7 @@ namespace Calvolor
 
             // Blending is off because the image covers the whole viewport, so alpha plays no part
             // here.
-            spriteBatch.Begin(SpriteBlendMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
 
             spriteBatch.Draw(backgroundTexture, fullscreen,
                              new Color(fade, fade, fade));

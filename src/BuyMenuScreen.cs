@@ -212,7 +212,7 @@ namespace Calvolor
 
  
        Vector2 position2 = new Vector2(640, 144);
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             
             position2.Y -= transitionOffset * 100;
             

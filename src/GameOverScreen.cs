@@ -178,7 +178,7 @@ namespace Calvolor
             }
            {
             Vector2 titlePosition = new Vector2(533, 80);
-            Color titleColor = new Color(192, 192, 192, TransitionAlpha);
+            Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
 
             titlePosition.Y -= (float) transitionOffset * 100;
                 

@@ -294,7 +294,7 @@ namespace Calvolor
                             world.unlocked = 0;
                             timeScroll = 10f;
 
-                            intermissionLivesReward = 1 + world.rnd.Next(world.numTreasures / 6);
+                            intermissionLivesReward = 1 + World.rnd.Next(world.numTreasures / 6);
                             world.numTreasures = 0;
                             intermissionBikiniReward = 0;
                             intermissionLivesPenalty = 0;
@@ -313,10 +313,10 @@ namespace Calvolor
                                 }
 
                                 if (rescuedGirls == 0)
-                                    intermissionLivesPenalty = world.rnd.Next(intermissionLivesReward) + 1;
+                                    intermissionLivesPenalty = World.rnd.Next(intermissionLivesReward) + 1;
                                 else
                                 {
-                                    intermissionBikiniReward = 1 + world.rnd.Next(rescuedGirls * 2);
+                                    intermissionBikiniReward = 1 + World.rnd.Next(rescuedGirls * 2);
                                     intermissionLivesPenalty = 0;
                                 }
                             }
@@ -936,9 +936,7 @@ namespace Calvolor
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
             spriteBatch.Draw(backgroundTexture, fullscreen, new Color(fade, fade, fade));
 
@@ -971,7 +969,7 @@ namespace Calvolor
                         if (world.Entlist[j].controller == 250 + i)
                         {
                             Color tableColor = colorTable[world.Entlist[j].dotNumber - 1];
-                            Color color = new Color(tableColor.R, tableColor.G, tableColor.B, 255);
+                            Color color = new Color(tableColor.R, tableColor.G, tableColor.B, (byte)255);
 
                             string text = player.Gamertag + "    Score: " + world.Entlist[j].score;
 
@@ -1300,9 +1298,9 @@ namespace Calvolor
                         }
                         else
                         {
-                            world.Entlist[i].Location = new Vector2(world.rnd.Next(world.width / 6) * 6, 1 + world.rnd.Next(world.height / 5) * 5);
+                            world.Entlist[i].Location = new Vector2(World.rnd.Next(world.width / 6) * 6, 1 + World.rnd.Next(world.height / 5) * 5);
                             while (world.current_map[(int)world.Entlist[i].Location.Y * world.width + (int)world.Entlist[i].Location.X] != 0)
-                                world.Entlist[i].Location = new Vector2(world.rnd.Next(world.width / 6) * 6, 1 + world.rnd.Next(world.height / 5) * 5);
+                                world.Entlist[i].Location = new Vector2(World.rnd.Next(world.width / 6) * 6, 1 + World.rnd.Next(world.height / 5) * 5);
 
                             world.Entlist[i].Location *= new Vector2(160, 160);
                             world.Entlist[i].oldLoc = world.Entlist[i].Location;
@@ -1321,9 +1319,9 @@ namespace Calvolor
                 {
                     Entity baddy = new Entity();
 
-                    baddy.Location = new Vector2(world.rnd.Next(world.width / 6) * 6, 1 + world.rnd.Next(world.height / 5) * 5);
+                    baddy.Location = new Vector2(World.rnd.Next(world.width / 6) * 6, 1 + World.rnd.Next(world.height / 5) * 5);
                     while (world.current_map[(int)baddy.Location.Y * world.width + (int)baddy.Location.X] != 0)
-                        baddy.Location = new Vector2(world.rnd.Next(world.width / 6) * 6, 1 + world.rnd.Next(world.height / 5) * 5);
+                        baddy.Location = new Vector2(World.rnd.Next(world.width / 6) * 6, 1 + World.rnd.Next(world.height / 5) * 5);
 
                     baddy.Location *= new Vector2(160, 160);
                     baddy.oldLoc = baddy.Location;

@@ -200,7 +200,7 @@ namespace Calvolor
             Vector2 titlePos = new Vector2(640,72);
             Vector2 origin = font.MeasureString(MenuTitle) / 2;
             Vector2 titleOrigin = new Vector2(0, 0);
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // The title rises by up to 100 pixels with the same squared offset.
             titlePos.Y -= transitionOffset * 100;

@@ -419,7 +419,7 @@ namespace Calvolor
             Vector2 titleOrigin = new Vector2(640, 80);
             Vector2 titleOrigin2 = font.MeasureString(title) / 2;
             // The title's alpha follows the transition, so it fades along with the slide.
-            Color titleColor = new Color(255,255,255, TransitionAlpha);
+            Color titleColor = new Color(255,255,255, (int)TransitionAlpha);
             float titleScale = 1.25f;
                 
             if (ScreenState == ScreenState.TransitionOn)

@@ -158,7 +158,7 @@ namespace Calvolor
                                                      gradientRectangle.Width, gradientRectangle.Height);
 
             // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             spriteBatch.Begin();
             // Draw a "shadow" gradient

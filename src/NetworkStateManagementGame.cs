@@ -170,6 +170,8 @@ namespace Calvolor
 
         public static NetworkStateManagementGame Global;
 
+        public const int MaxPlayers = 4;
+
         protected override void Draw( GameTime gameTime )
         {
             // Clears to black each frame before the components draw, so areas no screen covers

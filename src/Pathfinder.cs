@@ -14,8 +14,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using XnaRenamed;
-using Assets;
 using Microsoft.Xna.Framework.Input;
 
 namespace Calvolor

@@ -214,7 +214,7 @@ namespace Calvolor
             }
 
             Vector2 titlePosition = new Vector2(640, 144);
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
             titlePosition.Y -= (float)transitionOffset * 100;
 

@@ -296,7 +296,7 @@ namespace Calvolor
             // the image unchanged and 255 blacks it out.
             spriteBatch.Draw(blankTexture,
                                 new Rectangle(0, 0, viewport.Width, viewport.Height),
-                                new Color(0, 0, 0, (byte)alpha));
+                                new Color(0, 0, 0, (int)(byte)alpha));
             spriteBatch.End();
         }
     }

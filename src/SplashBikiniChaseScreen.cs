@@ -289,10 +289,8 @@ namespace Calvolor
 
             // Immediate mode draws in call order, so each overlay lands on its body and the final
             // overlay covers everything. SaveState restores the device state at End.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
 
             // Draw Background
             spriteBatch.Draw(backgroundTexture, subscreen, new Color(fade, fade, fade));

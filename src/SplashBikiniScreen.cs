@@ -227,9 +227,7 @@ namespace Calvolor
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             // Immediate mode sends each sprite as it is drawn, so sampler states set after Begin
             // apply to the draws that follow. SaveState restores the device state at End.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
             spriteBatch.Draw(backgroundTexture, screen,
                              new Color(fade, fade, fade));
 

@@ -287,9 +287,7 @@ namespace Calvolor
             // Immediate sort mode applies device state at each Draw, so the wrap addressing set
             // just after Begin takes effect for the sprites that follow. SaveState restores the
             // prior device state at End.
-            sb.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            sb.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
             sb.Draw(backgroundTexture, backRect, new Color(fade, fade, fade));
 

@@ -251,10 +251,8 @@ namespace Calvolor
             // Immediate sorting draws in call order, which the layering relies on: background
             // first, then hero layers and mummy, and the full-screen overlay last, covering both
             // characters.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
             
             // Background ---------------------------------------------------------------------------
             spriteBatch.Draw(backgroundTexture, sRect, new Color(fade, fade, fade));

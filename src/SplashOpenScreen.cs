@@ -217,10 +217,8 @@ namespace Calvolor
 
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
             spriteBatch.Draw(backgroundTexture, destRect2, new Color(colourComponent, colourComponent, colourComponent));
 
             Rectangle destRect3 = new Rectangle(320 + (int)heroPos, 224, 64, 128);

@@ -261,11 +261,9 @@ namespace Calvolor
 
             SpriteBatch s = ScreenManager.SpriteBatch;
 
-            s.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            s.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.LinearClamp);
             // Clamp addressing set after Begin applies to this batch, and SaveState restores the
             // previous device state at End.
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
-            ScreenManager.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
 
             s.Draw(backgroundTexture, fDest, new Color(alpha, alpha, alpha));
 

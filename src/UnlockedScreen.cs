@@ -229,7 +229,7 @@ namespace Calvolor
                                                          destinationPic.Height + 8);
 
 
-            Color colour = new Color(255, 255, 255, TransitionAlpha);
+            Color colour = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the background rectangle.
 
@@ -242,8 +242,8 @@ namespace Calvolor
 
             if (picture != null)
             {
-                spriteBatch.Draw(ScreenManager.blankTexture, destinationPicBack, new Color(0, 0, 0, TransitionAlpha));
-                spriteBatch.Draw(ScreenManager.gradientTexture, destinationPic, new Color(192, 192, 192, TransitionAlpha));
+                spriteBatch.Draw(ScreenManager.blankTexture, destinationPicBack, new Color(0, 0, 0, (int)TransitionAlpha));
+                spriteBatch.Draw(ScreenManager.gradientTexture, destinationPic, new Color(192, 192, 192, (int)TransitionAlpha));
                 spriteBatch.Draw(picture, destinationPic, colour);
             }
 

@@ -16,7 +16,6 @@ namespace Calvolor
 
         public float scaleMultiplier;
 
-        public Random rnd;
 
         public struct cashSprite
         {
@@ -26,13 +25,6 @@ namespace Calvolor
 
             public float scale;
             public float verticalSpeed;
-
-        }
-
-        public struct trapTile
-        {
-            public int x, y;
-            public bool alive;
 
         }
 
@@ -684,7 +676,7 @@ namespace Calvolor
 
                                     if (entlist[boo].type == (int)Room.EntityType.YAWEL_ENEMY)
                                     {
-                                        spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, alpha));
+                                        spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
                                         spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
                                             new Color(colorTable[entlist[boo].dotNumber - 1].R, colorTable[entlist[boo].dotNumber - 1].G, colorTable[entlist[boo].dotNumber - 1].B, alpha));
                                     }
@@ -697,7 +689,7 @@ namespace Calvolor
                                         rectangle.Width += (int)(8 * scaleMultiplier);
                                         rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                        spriteBatch.Draw(laraSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, alpha));
+                                        spriteBatch.Draw(laraSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
                                         spriteBatch.Draw(laraOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
                                             new Color(colorTable[entlist[boo].dotNumber - 1].R, colorTable[entlist[boo].dotNumber - 1].G, colorTable[entlist[boo].dotNumber - 1].B, alpha));
                                     }
@@ -721,7 +713,6 @@ namespace Calvolor
                         rectangle.Height = 16;
 
 
-                        spriteBatch.GraphicsDevice.RenderState.AlphaBlendEnable = true;
 
                         spriteBatch.DrawString(gameFont, "$",
                             new Vector2(rectangle.X, rectangle.Y),
@@ -729,7 +720,6 @@ namespace Calvolor
                             0, new Vector2(0, 0), cashEntities[kk].scale,
                             SpriteEffects.None, 0.0f);
 
-                        spriteBatch.GraphicsDevice.RenderState.AlphaBlendEnable = false;
                     }
                 }
 

@@ -851,7 +851,7 @@ namespace Calvolor
 								if ((this.bfUnlockFlags & 2) == 0)
 								{
 									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(2), null);
-									this.bfUnlockFlags |= 2u;
+									this.bfUnlockFlags |= 2;
 								}
 								this.sfxDoor.Play();
 								score += 100;
@@ -863,7 +863,7 @@ namespace Calvolor
 									if ((this.bfUnlockFlags & 4) == 0)
 									{
 										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(4), null);
-										this.bfUnlockFlags |= 4u;
+										this.bfUnlockFlags |= 4;
 									}
 									this.timeRelic = 5f;
 									this.sfxRelic.Play();
@@ -873,7 +873,7 @@ namespace Calvolor
 									if ((this.bfUnlockFlags & 1) == 0)
 									{
 										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(1), null);
-										this.bfUnlockFlags |= 1u;
+										this.bfUnlockFlags |= 1;
 									}
 									this.timeKey = 5f;
 									this.sfxKey.Play();
@@ -903,7 +903,7 @@ namespace Calvolor
 								if ((this.bfUnlockFlags & 32) == 0)
 								{
 									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(32), null);
-									this.bfUnlockFlags |= 32u;
+									this.bfUnlockFlags |= 32;
 								}
 								this.timeScroll = 5f;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
@@ -964,7 +964,7 @@ namespace Calvolor
 									if ((this.bfUnlockFlags & 1024) == 0)
 									{
 										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(1024), null);
-										this.bfUnlockFlags |= 1024u;
+										this.bfUnlockFlags |= 1024;
 									}
 									entity.bBaddy = false;
 									entity.bBikini = true;
@@ -983,7 +983,7 @@ namespace Calvolor
 										if ((this.bfUnlockFlags & 64) == 0)
 										{
 											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(64), null);
-											this.bfUnlockFlags |= 64u;
+											this.bfUnlockFlags |= 64;
 										}
 										this.sfxMummy.Play();
 										break;
@@ -993,7 +993,7 @@ namespace Calvolor
 										if ((this.bfUnlockFlags & 128) == 0)
 										{
 											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(128), null);
-											this.bfUnlockFlags |= 128u;
+											this.bfUnlockFlags |= 128;
 										}
 										this.sfxSnake.Play();
 										break;
@@ -1003,7 +1003,7 @@ namespace Calvolor
 										if ((this.bfUnlockFlags & 256) == 0)
 										{
 											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(256), null);
-											this.bfUnlockFlags |= 256u;
+											this.bfUnlockFlags |= 256;
 										}
 										this.sfxBat.Play();
 										break;
@@ -1013,7 +1013,7 @@ namespace Calvolor
 										if ((this.bfUnlockFlags & 512) == 0)
 										{
 											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(512), null);
-											this.bfUnlockFlags |= 512u;
+											this.bfUnlockFlags |= 512;
 										}
 										this.sfxMummy.Play();
 										break;
@@ -1030,7 +1030,7 @@ namespace Calvolor
 								if ((this.bfUnlockFlags & 2048) == 0)
 								{
 									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(2048), null);
-									this.bfUnlockFlags |= 2048u;
+									this.bfUnlockFlags |= 2048;
 								}
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
 								this.current_map[(i - 2) * this.width + j + 2] = 32;

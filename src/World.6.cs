@@ -41,19 +41,10 @@ namespace Calvolor
             public bool alive;
             public int type;
         }
-        public struct cashSprite
-        {
-            public Vector2 location;
-            public float scale;
-            public float time;
-            public float verticalSpeed;
-            public bool bActive;
-        }
 
-        public Random rnd;
+        public static Random rnd;
 
         //The entities whose paths are worked out on our extra thread
-        List<Entity> entlist;
 
         //Work for our extra thread
         private void ProcessPathfinders()

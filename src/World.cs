@@ -215,7 +215,6 @@ namespace Calvolor
         }
 
         //list of all entities in the game currently
-        List<Entity> entlist;
 
         public List<Entity> Entlist
         {
