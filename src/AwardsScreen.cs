@@ -152,7 +152,7 @@ namespace Calvolor
             // The awards component is handed the same storage the highscores use before it reads
             // the awards file.
             ac.storage_ = hsc.Storage;
-            ac.LoadAwardProgress("awards.dat");
+            ac.LoadAwardProgress("relicraider_awards");
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Calvolor
 			}
             else
             {
-                new HowToPlayScreen(ScreenManager.TutorialIndex);
+                ScreenManager.AddScreen(new HowToPlayScreen(ScreenManager.TutorialIndex), ControllingPlayer);
             }
         }       
 
