@@ -441,7 +441,7 @@ namespace Calvolor
                                                     awards.IsAwardUnlocked(awards.GetAwardByName("God of Rebirth"), gamertag) &&
                                                     awards.IsAwardUnlocked(awards.GetAwardByName("Romeo"), gamertag) &&
                                                     awards.IsAwardUnlocked(awards.GetAwardByName("Beat 50 Levels"), gamertag))
-                                                    awards.AddAwardProgress(awards.GetAwardByName("Victory"), gamertag, 1);
+                                                    awards.AddAwardProgress(awards.GetAwardByName("Victory!"), gamertag, 1);
                                             }
                                         }
                                     }
@@ -857,7 +857,7 @@ namespace Calvolor
                                     awards.IsAwardUnlocked(awards.GetAwardByName("God of Rebirth"), gamertag) &&
                                     awards.IsAwardUnlocked(awards.GetAwardByName("Romeo"), gamertag) &&
                                     awards.IsAwardUnlocked(awards.GetAwardByName("Beat 50 Levels"), gamertag))
-                                    awards.AddAwardProgress(awards.GetAwardByName("Victory"), gamertag, 1);
+                                    awards.AddAwardProgress(awards.GetAwardByName("Victory!"), gamertag, 1);
                             }
 
                             GamePad.SetVibration((PlayerIndex)playerNumber, 0.3f, 0.3f);
@@ -897,7 +897,7 @@ namespace Calvolor
                                 world.Entlist.Remove(world.Entlist[other]);
                                 world.numLaras--;
                                 other--;
-                                if (other <= ctr)
+                                if (other + 1 < ctr)
                                     ctr--;
                             }
                         }
@@ -1291,7 +1291,7 @@ namespace Calvolor
                                             awards.IsAwardUnlocked(awards.GetAwardByName("God of Rebirth"), gamertag) &&
                                             awards.IsAwardUnlocked(awards.GetAwardByName("Romeo"), gamertag) &&
                                             awards.IsAwardUnlocked(awards.GetAwardByName("Beat 50 Levels"), gamertag))
-                                            awards.AddAwardProgress(awards.GetAwardByName("Victory"), gamertag, 1);
+                                            awards.AddAwardProgress(awards.GetAwardByName("Victory!"), gamertag, 1);
                                     }
                                 }
                             }
