@@ -288,7 +288,7 @@ namespace Calvolor
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             // Immediate mode draws in call order, so each overlay lands on its body and the final
-            // overlay covers everything. SaveState restores the device state at End.
+            // overlay covers everything.
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
 

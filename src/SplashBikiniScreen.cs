@@ -225,8 +225,7 @@ namespace Calvolor
                                                  viewport.Width / 2, viewport.Height / 2);
             byte fade = TransitionAlpha;
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            // Immediate mode sends each sprite as it is drawn, so sampler states set after Begin
-            // apply to the draws that follow. SaveState restores the device state at End.
+            // Wrap addressing comes with Begin and applies to every draw of this batch.
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
             spriteBatch.Draw(backgroundTexture, screen,
                              new Color(fade, fade, fade));

@@ -284,9 +284,7 @@ namespace Calvolor
             byte fade = TransitionAlpha;
             SpriteBatch sb = ScreenManager.SpriteBatch;
 
-            // Immediate sort mode applies device state at each Draw, so the wrap addressing set
-            // just after Begin takes effect for the sprites that follow. SaveState restores the
-            // prior device state at End.
+            // Wrap addressing comes with Begin and applies to every sprite of this batch.
             sb.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
             sb.Draw(backgroundTexture, backRect, new Color(fade, fade, fade));

@@ -262,8 +262,7 @@ namespace Calvolor
             SpriteBatch s = ScreenManager.SpriteBatch;
 
             s.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.LinearClamp);
-            // Clamp addressing set after Begin applies to this batch, and SaveState restores the
-            // previous device state at End.
+            // Clamp addressing comes with Begin and applies to this batch.
 
             s.Draw(backgroundTexture, fDest, new Color(alpha, alpha, alpha));
 
