@@ -4,6 +4,7 @@
  * the game between its steps. Saves go to a fresh folder through XDG_DATA_HOME.
  */
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -45,14 +47,23 @@ namespace Calvolor.Tests
 
         public static void Play(Func<NetworkStateManagementGame, IEnumerable<Keys[]>> script)
         {
-            using (NetworkStateManagementGame game = new NetworkStateManagementGame())
+            NetworkStateManagementGame game = new NetworkStateManagementGame();
+            Driver driver = new Driver(game, script(game).GetEnumerator());
+            try
             {
-                Driver driver = new Driver(game, script(game).GetEnumerator());
                 game.Components.Add(driver);
                 game.Run();
-                if (driver.failure != null)
-                    ExceptionDispatchInfo.Capture(driver.failure).Throw();
             }
+            finally
+            {
+                game.Dispose();
+                // MonoGame deletes a disposed game's GL context at the next game's first present,
+                // after SDL has closed that context's display, which kills the process; the stale
+                // context is dropped instead.
+                ((IList)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            }
+            if (driver.failure != null)
+                ExceptionDispatchInfo.Capture(driver.failure).Throw();
         }
 
         public static IEnumerable<Keys[]> Wait(int frames)
