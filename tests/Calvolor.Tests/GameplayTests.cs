@@ -26,20 +26,6 @@ namespace Calvolor.Tests
     {
         #region Helpers
 
-        static World WorldOf(NetworkStateManagementGame game)
-        {
-            GameplayScreen screen = game.screenManager.GetScreens().OfType<GameplayScreen>().FirstOrDefault();
-            if (screen == null)
-                return null;
-            return (World)typeof(GameplayScreen).GetField("world", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
-        }
-
-        static Entity Hero(NetworkStateManagementGame game)
-        {
-            World world = WorldOf(game);
-            return world == null ? null : world.Entlist.Find(e => e.IsPlayer);
-        }
-
         static int Cell(World world, int row, int column)
         {
             return world.current_map[row * world.width + column];

@@ -102,6 +102,20 @@ namespace Calvolor.Tests
             return game.screenManager.GetScreens().LastOrDefault();
         }
 
+        public static World WorldOf(NetworkStateManagementGame game)
+        {
+            GameplayScreen screen = game.screenManager.GetScreens().OfType<GameplayScreen>().FirstOrDefault();
+            if (screen == null)
+                return null;
+            return (World)typeof(GameplayScreen).GetField("world", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+        }
+
+        public static Entity Hero(NetworkStateManagementGame game)
+        {
+            World world = WorldOf(game);
+            return world == null ? null : world.Entlist.Find(e => e.IsPlayer);
+        }
+
         public static bool Has<T>(NetworkStateManagementGame game) where T : GameScreen
         {
             return game.screenManager.GetScreens().OfType<T>().Any();

@@ -242,13 +242,6 @@ namespace Calvolor.Tests
             return Until(() => Top(game) is T, typeof(T).Name);
         }
 
-        static Entity Hero(NetworkStateManagementGame game)
-        {
-            GameplayScreen gameplay = game.screenManager.GetScreens().OfType<GameplayScreen>().Single();
-            World world = (World)typeof(GameplayScreen).GetField("world", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gameplay);
-            return world.Entlist.Single(e => e.controller == 250);
-        }
-
         static string[] Messages(NetworkStateManagementGame game)
         {
             MessageDisplayComponent display = game.Components.OfType<MessageDisplayComponent>().Single();
