@@ -44,8 +44,6 @@ namespace Calvolor
 
         public static Random rnd;
 
-        //The entities whose paths are worked out on our extra thread
-
         //Work for our extra thread
         private void ProcessPathfinders()
         {
