@@ -14,6 +14,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -56,6 +57,9 @@ namespace Calvolor.Tests
             }
             finally
             {
+                // A song's source goes back to a pool shared by every game in the process; stopping
+                // it first keeps the streaming thread from restarting it while it is handed back.
+                MediaPlayer.Stop();
                 game.Dispose();
                 // MonoGame deletes a disposed game's GL context at the next game's first present,
                 // after SDL has closed that context's display, which kills the process; the stale
