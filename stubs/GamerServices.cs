@@ -53,7 +53,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Completes at once, calling the callback before it returns.
+        /// Completes at once, calling the callback before it returns. Gives no device when the folder cannot be made.
         /// </summary>
         public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
@@ -61,8 +61,9 @@ namespace Microsoft.Xna.Framework.GamerServices
             StorageDevice device = null;
             try
             {
-                device = new StorageDevice(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
-                                                                     Environment.SpecialFolderOption.Create));
+                string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                                                          Environment.SpecialFolderOption.Create);
+                device = new StorageDevice(Directory.CreateDirectory(folder).FullName);
             }
             catch (IOException)
             {

@@ -153,10 +153,10 @@ namespace Calvolor.Tests
         [Fact]
         public void WithoutAStorageDeviceANoticeAsksForOneAndItsOkAsksAgain()
         {
-            // No folder can be made under a regular file, so the selector finds no device.
+            // No folder can be made where a regular file stands, so the selector finds no device.
             string blocker = Path.Combine(Path.GetTempPath(), "calvolor-" + Guid.NewGuid().ToString("N"));
             File.WriteAllText(blocker, "");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(blocker, "data"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", blocker);
             try
             {
                 Play(AskForStorage);
