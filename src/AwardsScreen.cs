@@ -23,7 +23,8 @@ namespace Calvolor
         // Additional member variables.
         int firstAward = 0;//index of first displayed award
         /// <summary>
-        /// Drawn as a 32 by 32 marker to the left of the menu row whose number equals currentIndex.
+        /// Drawn as a 32 by 32 marker to the left of the menu row whose slot in indices equals
+        /// currentIndex.
         /// </summary>
         Texture2D highlightTexture;
 
@@ -47,9 +48,9 @@ namespace Calvolor
 
         int[] indices;//Store index of the four players
         /// <summary>
-        /// Stays -1 while the constructor counts signed-in players. Afterwards it is both the menu
-        /// row that gets the highlight texture and the playerList index whose gamertag decides
-        /// which awards show as unlocked; at -1 Draw skips the award list.
+        /// Stays -1 while the constructor counts signed-in players. Afterwards it is the playerList
+        /// index whose gamertag decides which awards show as unlocked, and the row holding that
+        /// slot in indices gets the highlight texture; at -1 Draw skips the award list.
         /// </summary>
         int currentIndex = -1;
 
@@ -58,8 +59,8 @@ namespace Calvolor
         {
             // One slot per possible signed-in player, filled in menu order.
             indices = new int[4];
-            // Stays 0 when no player is signed in.
-            int firstIndex = 0;
+            // Stays -1 when no player is signed in.
+            int firstIndex = -1;
 
             MenuEntry[] playerAwards = new MenuEntry[4];
             for (int i = 0; i < 4; ++i)
@@ -80,25 +81,25 @@ namespace Calvolor
 
                     playerAwards[currentIndex] = new MenuEntry(s.game.playerList[i].Gamertag);
                     
-                    // Each case stores the entry's own position in indices, so indices[n] is
-                    // always n, and hooks a handler. The default case cannot be reached because
+                    // Each case stores the player's slot at the entry's position in indices, and
+                    // hooks a handler. The default case cannot be reached because
                     // there are at most four players.
                     switch (currentIndex)
                     {
                         case 0:
-                            indices[currentIndex] = 0;
+                            indices[currentIndex] = i;
                             playerAwards[currentIndex].Selected += Player1MenuEntrySelected;
                             break;
                         case 1:
-                            indices[currentIndex] = 1;
+                            indices[currentIndex] = i;
                             playerAwards[currentIndex].Selected += Player2MenuEntrySelected;
                             break;
                         case 2:
-                            indices[currentIndex] = 2;
+                            indices[currentIndex] = i;
                             playerAwards[currentIndex].Selected += Player3MenuEntrySelected;
                             break;
                         case 3:
-                            indices[currentIndex] = 3;
+                            indices[currentIndex] = i;
                             playerAwards[currentIndex].Selected += Player4MenuEntrySelected;
                             break;
                         default:
@@ -111,7 +112,7 @@ namespace Calvolor
             // Add to the default entities.
             MenuEntry back = new MenuEntry(Resources.Back);
             // After the loop currentIndex becomes the slot of the first signed-in player; with
-            // slots 1 and 3 signed in it is 1, and with nobody signed in it is 0.
+            // slots 1 and 3 signed in it is 1, and with nobody signed in it is -1.
             currentIndex = firstIndex;
             // Choosing Back runs the same path as cancelling.
             back.Selected += OnCancel;
@@ -156,8 +157,8 @@ namespace Calvolor
         }
 
         /// <summary>
-        /// Resets the award scroll and sets currentIndex from indices at the selected row. Since
-        /// indices[n] equals n, currentIndex becomes the selected row.
+        /// Resets the award scroll and sets currentIndex from indices at the selected row, so
+        /// currentIndex becomes the slot of the selected player.
         /// </summary>
         void Player1MenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
@@ -285,10 +286,10 @@ namespace Calvolor
                 name.Height = 32;
 
                 // isSelected drives the entry's own cursor highlight, which is separate from the
-                // texture marker at currentIndex that shows whose awards are listed.
+                // texture marker on the row of currentIndex that shows whose awards are listed.
                 bool isSelected = IsActive && (i == SelectedEntry);
 
-                if (i == currentIndex)
+                if (i < MenuEntries.Count - 1 && indices[i] == currentIndex)
                     spriteBatch.Draw(highlightTexture, name, Color.White);
                 menuEntry.Draw(this, position, isSelected, gameTime);
                 // Rows are stacked by each entry's own height.

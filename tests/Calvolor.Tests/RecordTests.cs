@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static Calvolor.Tests.Harness;
@@ -148,6 +149,33 @@ namespace Calvolor.Tests
             Assert.True(game.awards.IsAwardUnlocked(award, game.playerList[0].Gamertag));
             Assert.False(game.awards.IsAwardUnlocked(game.awards.GetAwardByName("Killer"), game.playerList[0].Gamertag));
             Assert.Empty(Messages(game));
+
+            // With a gamer signed in on pad 3 too, the second entry lists that slot's awards.
+            SignedInGamer third = new SignedInGamer("Third", PlayerIndex.Three);
+            SignedInGamer.SignIn(third);
+            try
+            {
+                AwardsScreen screen = new AwardsScreen(game.screenManager);
+                game.screenManager.AddScreen(screen, PlayerIndex.One);
+                foreach (Keys[] frame in Until(() => Top(game) == screen && screen.ScreenState == ScreenState.Active, "the awards of two players"))
+                    yield return frame;
+                foreach (Keys[] frame in Press(Keys.Down).Concat(Press(Keys.A)))
+                    yield return frame;
+                Assert.Equal(2, ListedSlot(screen));
+            }
+            finally
+            {
+                SignedInGamer.SignOut(third);
+            }
+
+            // With nobody signed in, nobody's awards are listed.
+            SignedInGamer.SignOut(Gamer.SignedInGamers[PlayerIndex.One]);
+            Assert.Equal(-1, ListedSlot(new AwardsScreen(game.screenManager)));
+        }
+
+        static int ListedSlot(AwardsScreen screen)
+        {
+            return (int)typeof(AwardsScreen).GetField("currentIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
         }
 
         [Fact]
