@@ -388,7 +388,7 @@ namespace Calvolor
                                 {
                                     world.Entlist.Remove(world.Entlist[i]);
                                     i--;
-                                    break;
+                                    continue;
                                 }
                             }
 
@@ -400,7 +400,7 @@ namespace Calvolor
                                 {
                                     world.Entlist.Remove(world.Entlist[i]);
                                     i--;
-                                    break;
+                                    continue;
                                 }
                             }
 
@@ -908,6 +908,7 @@ namespace Calvolor
                         world.Entlist.Remove(world.Entlist[ctr]);
                         ctr--;
                         world.numBaddies--;
+                        return ctr;
                     }
                 }
 

@@ -130,6 +130,8 @@ namespace Calvolor
                                                 entlist[i].pathfinder.Squares[k, j].ContentCode = SquareContent.Hero;
                                                 entlist[i].targetx = k;
                                                 entlist[i].targety = j;
+                                                j = height;
+                                                k = width;
                                                 bFound = true;
                                                 break;
                                             }

@@ -249,6 +249,14 @@ namespace Calvolor.Tests
                 yield return frame;
             Assert.Equal(5, hero.lives);
 
+            // So does one ahead of the heroes in the list.
+            mummy = Mummy(world, 1, 3, Constants.DIRECTION_WEST);
+            world.Entlist.Remove(mummy);
+            world.Entlist.Insert(0, mummy);
+            foreach (Keys[] frame in Until(() => !world.Entlist.Contains(mummy), "the first mummy killed by the scroll", 30))
+                yield return frame;
+            Assert.Equal(5, hero.lives);
+
             hero.bGotScroll = false;
             mummy = Mummy(world, 1, 3, Constants.DIRECTION_WEST);
             foreach (Keys[] frame in Until(() => hero.lives == 4, "the hero hit", 30))
@@ -419,19 +427,39 @@ namespace Calvolor.Tests
             World world = WorldOf(game);
             SetCell(world, 5, 2, 1703);     // the second hero's room
             PaintRingBut(world, 1);         // all but the cell below the hero
-            SetCell(world, 6, 9, 20);   // a dropped key: her pathfinder aims for it first
+            SetCell(world, 1, 9, 30);   // a scroll, in an earlier row: her pathfinder aims for it first
+            SetCell(world, 6, 9, 20);   // a dropped key
 
             foreach (Keys[] frame in Walk(game, Keys.Down, 1))
                 yield return frame;
             Entity lara = world.Entlist.Single(e => e.type == (byte)Entity.ENTTYPE.SECONDARYHERO);
-            Assert.Equal(Tile(3, 3), lara.Location);
+            // She comes out on the room's middle tile, where her pathfinder's thread may already
+            // have sent her one step on.
+            Assert.InRange(Vector2.Distance(Tile(3, 3), lara.Location), 0, 10);
 
-            // Out of the room by its doorway and along the corridor, 9 tiles; her pathfinder runs
-            // on its own thread, in real time.
+            // Out of the room by its doorway and round it, 14 tiles; her pathfinder runs on its
+            // own thread, in real time.
+            foreach (Keys[] frame in Until(() => lara.bGotScroll, "the second hero with the scroll", 600))
+                yield return frame;
+            Assert.Equal(Tile(1, 9), lara.Location);
+            Assert.False(lara.bGotKey);
             foreach (Keys[] frame in Until(() => lara.bGotKey, "the second hero with the key", 600))
                 yield return frame;
             Assert.Equal(Tile(6, 9), lara.Location);
             Assert.Equal(0, Cell(world, 6, 9));
+
+            // A monster that comes before her in the list and takes her last life dies with her;
+            // the hero stays.
+            Entity hero = Hero(game);
+            lara.lives = 1;
+            lara.bGotScroll = false;
+            Entity mummy = Mummy(world, 6, 9, Constants.DIRECTION_WEST);
+            world.Entlist.Remove(mummy);
+            world.Entlist.Insert(world.Entlist.IndexOf(lara), mummy);
+            foreach (Keys[] frame in Until(() => !world.Entlist.Contains(lara), "the second hero killed", 30))
+                yield return frame;
+            Assert.DoesNotContain(mummy, world.Entlist);
+            Assert.Contains(hero, world.Entlist);
         }
 
         [Fact]
