@@ -822,7 +822,8 @@ namespace Calvolor
                                 if (world.Entlist[other].currentKills > ScreenManager.game.playerRecords[playerNumber].maxKills)
                                     ScreenManager.game.playerRecords[playerNumber].maxKills = world.Entlist[other].currentKills;
 
-                                ScreenManager.game.playerRecords[playerNumber].kills += world.Entlist[other].currentKills;
+                                if (world.Entlist[ctr].type != 7)
+                                    ScreenManager.game.playerRecords[playerNumber].kills++;
 
                                 switch (world.Entlist[other].currentKills)
                                 {
