@@ -117,7 +117,7 @@ namespace Calvolor
                 colorIndex = rnd.Next(8);
                 for (int j = 0; j < 4; j++)
                 {
-                    baddyPos[j] = 5640 + rnd.Next(200);
+                    baddyPos[j] = 2080 + rnd.Next(200);
                     baddyFrame[j] = rnd.Next(4);
                     baddyDir[j] = (-4) - (float)(rnd.NextDouble() * 1.5);
                 }

@@ -189,10 +189,10 @@ namespace Calvolor
                 baddyFrame[i] += (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
                 while (baddyFrame[i] >= 4f) baddyFrame[i] -= 4f;
 
-                // The window from 0 to 2 is as wide as one step, so a walker moving in steps of 2
-                // lands inside it at least once as it crosses 0. Given Draw's offset, that is
-                // screen x 320, and the sound plays then.
-                if (baddyPos[i] >= 0f && baddyPos[i] <= 2f) sfxBaddy.Play();
+                // The window from 0 to under 2 is as wide as one step, so a walker moving in steps
+                // of 2 lands inside it once as it crosses 0. Given Draw's offset, that is screen x
+                // 320, and the sound plays then.
+                if (baddyPos[i] >= 0f && baddyPos[i] < 2f) sfxBaddy.Play();
             }
 
             // Only walker 0 ends the scene. For example, a walker starting at -200 needs (550 +

@@ -166,8 +166,8 @@ namespace Calvolor
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
             // The exit test runs before seeding, and unseeded zero positions are above -128, so
-            // they never trigger it. Snake 0 alone ends the scene: starting at 5640 to 5839 and
-            // moving 4 to 5.5 pixels left per update, it needs roughly 1050 to 1490 updates to
+            // they never trigger it. Snake 0 alone ends the scene: starting at 2080 to 2279 and
+            // moving 4 to 5.5 pixels left per update, it needs roughly 400 to 600 updates to
             // reach -128.
             if (baddyPos[0] <= -128)
             {
@@ -180,9 +180,9 @@ namespace Calvolor
                 colorIndex = rnd.Next(8);
                 for (int i = 0; i < 4; i++)
                 {
-                    // Snakes start 5640 to 5839 pixels right of x = 320, each with a random frame
+                    // Snakes start 2080 to 2279 pixels right of x = 320, each with a random frame
                     // and a leftward speed between 4 and 5.5 pixels per update.
-                    baddyPos[i] = 5640 + rnd.Next(200);
+                    baddyPos[i] = 2080 + rnd.Next(200);
                     baddyFrame[i] = rnd.Next(4);
                     baddyDir[i] = -4-(float)rnd.NextDouble()*1.5f;
                 }
@@ -233,8 +233,7 @@ namespace Calvolor
 
         public override void Draw(GameTime gameTime)
         {
-            // Same lazy seeding as in Update but with a nearer start of 2080 to 2279; it only
-            // takes effect if Draw runs before any Update.
+            // Same lazy seeding as in Update; it only takes effect if Draw runs before any Update.
             if (colorIndex == -1)
             {
                 colorIndex = rnd.Next(8);
