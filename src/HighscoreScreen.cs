@@ -32,7 +32,7 @@ namespace Calvolor
         /// true for the local list and false for the global one; Draw uses it to choose the title
         /// texture.
         /// </summary>
-        bool showingOwn_;
+        bool showingOwn_ = true;
 
         HighscoreComponent hsc_;
 

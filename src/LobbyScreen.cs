@@ -81,7 +81,7 @@ namespace Calvolor
             bTutorialMode = bMode;
 
             
-            // SignedIn is a static event, so any gamer signing in while this screen object exists
+            // SignedIn is a static event, so any gamer signing in until this screen is unloaded
             // is routed to GamerJoined.
             SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(GamerJoined);
         }
@@ -142,6 +142,11 @@ namespace Calvolor
                 // and in every loop below.
                 ScreenManager.game.playerList[ixPlayer].bReady = false;
             }
+        }
+
+        public override void UnloadContent()
+        {
+            SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(GamerJoined);
         }
 
 

@@ -173,11 +173,14 @@ namespace Calvolor
             spriteBatch.DrawString(font, message, textPosition, color);
 
             // Draw the A, B buttons.
-            spriteBatch.Draw(AButton, textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(0, 16), Color.White);
-            spriteBatch.DrawString(font, "OK", textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(96, 32), color);
+            if (bConfirmCancelMessage)
+            {
+                spriteBatch.Draw(AButton, textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(0, 16), Color.White);
+                spriteBatch.DrawString(font, "OK", textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(96, 32), color);
 
-            spriteBatch.Draw(BButton, textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(192, 16), Color.White);
-            spriteBatch.DrawString(font, "Cancel", textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(288, 32), color);
+                spriteBatch.Draw(BButton, textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(192, 16), Color.White);
+                spriteBatch.DrawString(font, "Cancel", textPosition + new Vector2(textSize.X / 4, textSize.Y) + new Vector2(288, 32), color);
+            }
 
             spriteBatch.End();
         }

@@ -90,6 +90,7 @@ namespace Calvolor
             si_gamer = null;
             n_gamer = null;
             gamer = null;
+            bRemote = false;
 
             if (networkSession != null)
             {

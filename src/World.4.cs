@@ -716,7 +716,7 @@ namespace Calvolor
 
                         spriteBatch.DrawString(gameFont, "$",
                             new Vector2(rectangle.X, rectangle.Y),
-                            new Color(255, 255, 255, alphaFloat),
+                            new Color(255, 255, 255, (int)alphaFloat),
                             0, new Vector2(0, 0), cashEntities[kk].scale,
                             SpriteEffects.None, 0.0f);
 
