@@ -82,8 +82,8 @@ namespace Calvolor
                     playerAwards[currentIndex] = new MenuEntry(s.game.playerList[i].Gamertag);
                     
                     // Each case stores the player's slot at the entry's position in indices, and
-                    // hooks a handler. The default case cannot be reached because
-                    // there are at most four players.
+                    // hooks a handler. The default case cannot be reached because there are at
+                    // most four players.
                     switch (currentIndex)
                     {
                         case 0:

@@ -120,7 +120,7 @@ namespace Calvolor
             // vertical centre.
             Vector2 origin = new Vector2(0, font.LineSpacing / 2);
 
-            // A black shadow copy offset by (2, 2), fading with it, is drawn under the coloured text.
+            // A black shadow copy offset by (2, 2), fading like the text, is drawn under it.
             spriteBatch.DrawString(font, text, position + new Vector2(2, 2),
                 new Color(0, 0, 0, (int)screen.TransitionAlpha), 0, origin, scale, SpriteEffects.None, 0);
             spriteBatch.DrawString(font, text, position,

@@ -53,7 +53,8 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Completes at once, calling the callback before it returns. Gives no device when the folder cannot be made.
+        /// Completes at once, calling the callback before it returns. Gives no device when the
+        /// folder cannot be made.
         /// </summary>
         public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
