@@ -15,13 +15,13 @@ namespace Calvolor
     {
         public enum ENTTYPE
         {
-            HERO = (int)Room.EntityType.YAWEL_ENEMY,
+            HERO = (int)Room.EntityType.HERO,
             SECONDARYHERO = (int)Room.EntityType.LARA
         }
 
         public enum EntityTypes
         {
-            Monkey = (int)Room.EntityType.LARA
+            Lara = (int)Room.EntityType.LARA
         }
 
         public Vector2 Location, oldLoc;

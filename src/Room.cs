@@ -8,12 +8,12 @@ namespace Calvolor
     {
         public enum EntityType
         {
-            YAWEL_ENEMY = 0,    // a player's hero
-            BAKER = 1,          // mummy
+            HERO = 0,           // a player's hero
+            MUMMY = 1,
             SNAKE = 2,
-            HARMON = 3,         // hostage
+            BIKINI = 3,         // hostage
             BAT = 5,
-            LOUGAN = 6,         // crocodile
+            CROC = 6,
             SWORD = 7,          // buzzsaw trap
             LARA = 9            // second hero
         }

@@ -551,7 +551,7 @@ namespace Calvolor
                         if(entlist[boo].bBaddy)
                         {
                             // baddy
-                            if (entlist[boo].type == (int)Room.EntityType.BAKER)
+                            if (entlist[boo].type == (int)Room.EntityType.MUMMY)
                             {
                                 spriteBatch.Draw(baddySpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
                             }
@@ -563,7 +563,7 @@ namespace Calvolor
                             }
 
                             // Crocodile Monster
-                            if (entlist[boo].type == (int)Room.EntityType.LOUGAN)
+                            if (entlist[boo].type == (int)Room.EntityType.CROC)
                             {
                                 if(entlist[boo].dir == Room.Dirs.RIGHT || entlist[boo].dir == Room.Dirs.LEFT)
                                 {
@@ -604,7 +604,7 @@ namespace Calvolor
                         }
 
                             // Bikini Vixen !!!
-                            else if (entlist[boo].type == (int)Room.EntityType.HARMON)
+                            else if (entlist[boo].type == (int)Room.EntityType.BIKINI)
                             {
                                 rectangle.X -= (int)(4 * scaleMultiplier);
                                 rectangle.Y -= (int)(4 * scaleMultiplier);
@@ -633,7 +633,7 @@ namespace Calvolor
                                     rectangle.Height = (int)(32 * scaleMultiplier);
 
 
-                                    if (entlist[boo].type == (int)Room.EntityType.YAWEL_ENEMY)
+                                    if (entlist[boo].type == (int)Room.EntityType.HERO)
                                     {
                                         spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
                                         spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
@@ -674,7 +674,7 @@ namespace Calvolor
                                         }
                                     }
 
-                                    if (entlist[boo].type == (int)Room.EntityType.YAWEL_ENEMY)
+                                    if (entlist[boo].type == (int)Room.EntityType.HERO)
                                     {
                                         spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
                                         spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,

@@ -51,7 +51,7 @@ namespace Calvolor
             {
                 for (int i = 0; i < entlist.Count; i++)
                 {
-                    if (entlist[i] != null && entlist[i].type == (int)Entity.EntityTypes.Monkey)
+                    if (entlist[i] != null && entlist[i].type == (int)Entity.EntityTypes.Lara)
                     {
                         if (((int)entlist[i].Location.X % 160) == 0 && ((int)entlist[i].Location.Y % 160) == 0)
                         {

@@ -109,7 +109,7 @@ namespace Calvolor.Tests
             mummy.controller = 254;
             mummy.UID = ++world.nextUID;
             mummy.bBaddy = true;
-            mummy.type = (byte)Room.EntityType.BAKER;
+            mummy.type = (byte)Room.EntityType.MUMMY;
             mummy.lives = 1;
             mummy.bEscaped = true;
             world.Entlist.Add(mummy);
@@ -122,7 +122,7 @@ namespace Calvolor.Tests
             hostage.Location = hostage.oldLoc = Tile(row, column);
             hostage.controller = 254;
             hostage.UID = ++world.nextUID;
-            hostage.type = (byte)Room.EntityType.HARMON;
+            hostage.type = (byte)Room.EntityType.BIKINI;
             hostage.bBikini = true;
             hostage.dotNumber = 3;
             hostage.lives = 1;
