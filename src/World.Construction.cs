@@ -1,5 +1,5 @@
 /*
- * The last piece of World: the constructor, which makes what the other pieces fill and starts the
+ * World's constructor, which makes the arrays the other parts of World fill and starts the
  * pathfinder thread, and the maps Create_Map copies from. Every map of a size is the same regular
  * layout: corridors on every sixth column and every fifth row (from row 1), 5x4 room blocks between
  * them with their anchor (code 1) in the bottom-left cell, and the entrance row 0 walled (9) but for
