@@ -69,14 +69,14 @@ namespace Calvolor
                 bAReleased = bBReleased = true;
                 for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; ++i)
                 {
-                    GamePadState k = input.CurrentGamePadStates[(int)i];
-                    if (k.IsConnected)
+                    GamePadState pad = input.CurrentGamePadStates[(int)i];
+                    if (pad.IsConnected)
                     {
-                        if (k.Buttons.A == ButtonState.Pressed)
+                        if (pad.Buttons.A == ButtonState.Pressed)
                         {
                             bAReleased = false;
                         }
-                        if (k.Buttons.B == ButtonState.Pressed)
+                        if (pad.Buttons.B == ButtonState.Pressed)
                         {
                             bBReleased = false;
                         }
@@ -87,10 +87,10 @@ namespace Calvolor
             {
                 for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; ++i)
                 {
-                    GamePadState k = input.CurrentGamePadStates[(int)i];
-                    if (k.IsConnected)
+                    GamePadState pad = input.CurrentGamePadStates[(int)i];
+                    if (pad.IsConnected)
                     {
-                        if (k.Buttons.X == ButtonState.Pressed)
+                        if (pad.Buttons.X == ButtonState.Pressed)
                         {
                             if (Gamer.SignedInGamers[i] != null &&
                                 Gamer.SignedInGamers[i].Privileges.AllowPurchaseContent)
@@ -99,23 +99,23 @@ namespace Calvolor
                             }
                             else
                             {
-                                MessageBoxScreen MessageBoxScreen =
+                                MessageBoxScreen messageBox =
                                     new MessageBoxScreen(Resources.NotPrivilegedToBuy, false);
-                                ScreenManager.AddScreen(MessageBoxScreen, i);
+                                ScreenManager.AddScreen(messageBox, i);
                             }
                             bAReleased = false;
                             bBReleased = false;
                         }
                         if (bAReleased)
                         {
-                            if (k.Buttons.A == ButtonState.Pressed)
+                            if (pad.Buttons.A == ButtonState.Pressed)
                             {
                                 ScreenManager.Game.Exit();
                             }
                         }
                         if (bBReleased)
                         {
-                            if (k.Buttons.B == ButtonState.Pressed)
+                            if (pad.Buttons.B == ButtonState.Pressed)
                             {
                                 LoadingScreen.Load(ScreenManager, false, null, new BackgroundScreen(),
                                                    new MainMenuScreen());

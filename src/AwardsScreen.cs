@@ -249,30 +249,31 @@ namespace Calvolor
             // Make the main spritebatch call.
             spriteBatch.Begin();
 
-            //'Name' Rectangle is that little box that will depict our current selected player
-            Rectangle name = new Rectangle();
+            // Each box in turn: the menu panel, the selected player's marker, the award icons and the
+            // stick and arrow pictures
+            Rectangle rect = new Rectangle();
             {
                 // The first pass sizes the menu box from the widest entry text and the summed
                 // entry heights. For example, a widest text of 200 and three entries 40 high give
                 // 264 by 128 after the padding below.
-                name = new Rectangle((int)position.X - 16, (int)position.Y - 32, 0, 0);
+                rect = new Rectangle((int)position.X - 16, (int)position.Y - 32, 0, 0);
                 for (int i = 0; i < MenuEntries.Count; ++i)
                 {
                     MenuEntry entry = MenuEntries[i];
 
-                    if (font.MeasureString(entry.Text).X > name.Width)
-                        name.Width = (int)font.MeasureString(entry.Text).X;
-                    name.Height += entry.GetHeight(this);
+                    if (font.MeasureString(entry.Text).X > rect.Width)
+                        rect.Width = (int)font.MeasureString(entry.Text).X;
+                    rect.Height += entry.GetHeight(this);
                 }
 
-                name.Width += 64;
-                name.Height += 8;
+                rect.Width += 64;
+                rect.Height += 8;
 
                 // A translucent black board, offset 40 right and 48 down, is drawn before the
                 // gradient box so that it sits behind it.
-                Rectangle backBoard = new Rectangle(name.X + 40, name.Y + 48, name.Width, name.Height);
+                Rectangle backBoard = new Rectangle(rect.X + 40, rect.Y + 48, rect.Width, rect.Height);
                 spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture, backBoard, new Color(0, 0, 0, 64));
-                spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, name, new Color(255, 255, 255, 255));
+                spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, rect, new Color(255, 255, 255, 255));
             }
 
             for (int i = 0; i < MenuEntries.Count; i++)
@@ -280,17 +281,17 @@ namespace Calvolor
                 MenuEntry menuEntry = MenuEntries[i];
 
                 // The same rectangle is reused as the 32 by 32 marker square left of each row.
-                name.X = (int)position.X - 48;
-                name.Y = (int)position.Y - 18;
-                name.Width = 32;
-                name.Height = 32;
+                rect.X = (int)position.X - 48;
+                rect.Y = (int)position.Y - 18;
+                rect.Width = 32;
+                rect.Height = 32;
 
                 // isSelected drives the entry's own cursor highlight, which is separate from the
                 // texture marker on the row of currentIndex that shows whose awards are listed.
                 bool isSelected = IsActive && (i == SelectedEntry);
 
                 if (i < MenuEntries.Count - 1 && indices[i] == currentIndex)
-                    spriteBatch.Draw(highlightTexture, name, Color.White);
+                    spriteBatch.Draw(highlightTexture, rect, Color.White);
                 menuEntry.Draw(this, position, isSelected, gameTime);
                 // Rows are stacked by each entry's own height.
                 position.Y += menuEntry.GetHeight(this);
@@ -312,17 +313,17 @@ namespace Calvolor
                 // draws awards 9, 10 and 11.
                 for (int i = firstAward; i < ac.Awards.Count && i < firstAward + 5; ++i)
                 {
-                    name.X = (int)position.X;
-                    name.Y = (int)position.Y;
-                    name.Width = 64;
-                    name.Height = 64;
+                    rect.X = (int)position.X;
+                    rect.Y = (int)position.Y;
+                    rect.Width = 64;
+                    rect.Height = 64;
 
                     // Unlock state is checked against the gamertag of playerList[currentIndex].
                     if (ac.IsAwardUnlocked(ac.Awards[i], this.ScreenManager.game.playerList[currentIndex].Gamertag) == true)
                     {
                         // Unlocked awards draw a full-colour icon, and each text is drawn twice: a
                         // black copy offset by 2 pixels as a shadow, then white on top.
-                        spriteBatch.Draw(ac.Awards[i].Texture, name, Color.White);
+                        spriteBatch.Draw(ac.Awards[i].Texture, rect, Color.White);
 
                         spriteBatch.DrawString(ac.announcementFont, ac.Awards[i].Name,
                                                 position + new Vector2(70, 0) + new Vector2(2, 2),
@@ -339,7 +340,7 @@ namespace Calvolor
                     {
                         // Locked awards draw the icon and text tinted dark grey over the same
                         // black shadow.
-                        spriteBatch.Draw(ac.Awards[i].Texture, name, new Color(48, 48, 48));
+                        spriteBatch.Draw(ac.Awards[i].Texture, rect, new Color(48, 48, 48));
                         spriteBatch.DrawString(ac.announcementFont, ac.Awards[i].Name,
                                                 position + new Vector2(70, 0) + new Vector2(2, 2),
                                                 Color.Black);
@@ -356,23 +357,23 @@ namespace Calvolor
                 }
 
                 //draw the right stick picture
-                name = new Rectangle(1050, 280, 115, 120);
+                rect = new Rectangle(1050, 280, 115, 120);
                 // The stick picture is drawn whenever the award list is, as the scroll hint.
-                spriteBatch.Draw(rightStickTexture, name, Color.White);
+                spriteBatch.Draw(rightStickTexture, rect, Color.White);
 
                 // The up arrow appears only when earlier awards are scrolled past.
                 if (firstAward > 0)
                 {
-                    name = new Rectangle(1050, 240, 115, 30);
-                    spriteBatch.Draw(upArrowTexture, name, Color.White);
+                    rect = new Rectangle(1050, 240, 115, 30);
+                    spriteBatch.Draw(upArrowTexture, rect, Color.White);
                 }
 
                 // The down arrow shows whenever firstAward is not on the last award, even if all
                 // remaining awards already fit.
                 if (firstAward < ac.Awards.Count - 1)
                 {
-                    name = new Rectangle(1050, 440, 115, 30);
-                    spriteBatch.Draw(downArrowTexture, name, Color.White);
+                    rect = new Rectangle(1050, 440, 115, 30);
+                    spriteBatch.Draw(downArrowTexture, rect, Color.White);
                 }
             }
 

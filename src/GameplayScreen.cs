@@ -1225,15 +1225,15 @@ namespace Calvolor
 
                             if (world.Entlist[i].type == (byte)Entity.ENTTYPE.SECONDARYHERO)
                             {
-                                Entity temp = world.Entlist[i];
-                                temp.pathfinder.SetupMap(world);
-                                temp.pathfinder.ClearLogic(world);
-                                temp.pathfinder.Squares[(int)temp.Location.X / 160, (int)temp.Location.Y / 160].ContentCode = SquareContent.Monster;
-                                temp.pathfinder.Squares[(int)temp.Location.X / 160, (int)(temp.Location.Y + 160) / 160].ContentCode = SquareContent.Hero;
-                                temp.targetx = (int)temp.Location.X / 160;
-                                temp.targety = (int)(temp.Location.Y + 160) / 160;
-                                temp.pathfinder.Pathfind();
-                                temp.pathfinder.HighlightPath();
+                                Entity secondHero = world.Entlist[i];
+                                secondHero.pathfinder.SetupMap(world);
+                                secondHero.pathfinder.ClearLogic(world);
+                                secondHero.pathfinder.Squares[(int)secondHero.Location.X / 160, (int)secondHero.Location.Y / 160].ContentCode = SquareContent.Monster;
+                                secondHero.pathfinder.Squares[(int)secondHero.Location.X / 160, (int)(secondHero.Location.Y + 160) / 160].ContentCode = SquareContent.Hero;
+                                secondHero.targetx = (int)secondHero.Location.X / 160;
+                                secondHero.targety = (int)(secondHero.Location.Y + 160) / 160;
+                                secondHero.pathfinder.Pathfind();
+                                secondHero.pathfinder.HighlightPath();
                             }
 
                             if (world.Entlist[i].lives > 0 && world.Entlist[i].IsPlayer)

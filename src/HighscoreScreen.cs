@@ -163,13 +163,13 @@ namespace Calvolor
             // so the gradient panel drawn over it looks raised.
             selectRect.Width += 64;
             selectRect.Height += 8;
-            Rectangle selectRectPos = new Rectangle(
+            Rectangle shadowRect = new Rectangle(
                 selectRect.X + 40,
                 selectRect.Y + 48,
                 selectRect.Width,
                 selectRect.Height);
 
-            sb.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture, selectRectPos, new Color(0, 0, 0, 64));
+            sb.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture, shadowRect, new Color(0, 0, 0, 64));
             sb.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, selectRect, new Color(255,255,255,255));
 
             // Draw each menu entry in turn.

@@ -231,16 +231,16 @@ namespace Calvolor
                         if (!bEveryoneReady)
                         {
                             // Not everyone is ready - ask before forcing the start.
-                            MessageBoxScreen confirmQuitMessageBox =
+                            MessageBoxScreen confirmStartMessageBox =
                                 new MessageBoxScreen(Resources.ConfirmForceStartGame);
 
                             // Accepting the box runs ConfirmStartGameMessageBoxAccepted, which
                             // takes control for the accepting pad and loads level select.
-                            confirmQuitMessageBox.Accepted +=
+                            confirmStartMessageBox.Accepted +=
                                 ConfirmStartGameMessageBoxAccepted;
 
                             // The box is bound to the pad that pressed Start.
-                            ScreenManager.AddScreen(confirmQuitMessageBox,
+                            ScreenManager.AddScreen(confirmStartMessageBox,
                                                     (PlayerIndex)((int)player));
                         }
                         else
@@ -285,13 +285,13 @@ namespace Calvolor
                 // press from a non-host does nothing.
                 if (gamer.IsHost)
                 {
-                    MessageBoxScreen confirmQuitMessageBox =
+                    MessageBoxScreen confirmStartMessageBox =
                         new MessageBoxScreen(Resources.ConfirmForceStartGame);
 
-                    confirmQuitMessageBox.Accepted +=
+                    confirmStartMessageBox.Accepted +=
                         ConfirmStartGameMessageBoxAccepted;
 
-                    ScreenManager.AddScreen(confirmQuitMessageBox,
+                    ScreenManager.AddScreen(confirmStartMessageBox,
                                             gamer.SignedInGamer.PlayerIndex);
                 }
             }
@@ -421,22 +421,22 @@ namespace Calvolor
             string title = Resources.Lobby;
             // The title texture's top-left corner; it slides vertically with the same eased offset
             // as the panels.
-            Vector2 titleOrigin = new Vector2(640, 80);
-            Vector2 titleOrigin2 = font.MeasureString(title) / 2;
+            Vector2 titlePosition = new Vector2(640, 80);
+            Vector2 textOrigin = font.MeasureString(title) / 2;
             // The title's alpha follows the transition, so it fades along with the slide.
             Color titleColor = new Color(255,255,255, (int)TransitionAlpha);
             float titleScale = 1.25f;
                 
             if (ScreenState == ScreenState.TransitionOn)
-                titleOrigin.Y -= transitionOffset * 256;
+                titlePosition.Y -= transitionOffset * 256;
             else
-                titleOrigin.Y += transitionOffset * 768;
+                titlePosition.Y += transitionOffset * 768;
 
-                 spriteBatch.Draw(titleTexture, titleOrigin, titleColor);
+                 spriteBatch.Draw(titleTexture, titlePosition, titleColor);
 
                  string strStart = Resources.Start;
                  // A zero origin makes each label's position its top-left corner.
-                 titleOrigin2 =
+                 textOrigin =
                      new Vector2(0,
                          0);
                  // The Start prompt slides opposite to the panels: right while sliding on, left
@@ -464,15 +464,15 @@ namespace Calvolor
                  StartPos +
                  new Vector2(2, 2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
 
                  spriteBatch.DrawString(font, strStart,
                      StartPos, Color.White,
-                     0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                     0, textOrigin, titleScale, SpriteEffects.None, 0);
 
                 // BACK BUTTON - MAIN MENU
-                 string strLeave = Resources.MainMenu;
-                 titleOrigin2 =
+                 string strMainMenu = Resources.MainMenu;
+                 textOrigin =
                      new Vector2(0,
                          0);
                  // The Main Menu prompt uses the same layout as Start, 380 px further right.
@@ -492,21 +492,21 @@ namespace Calvolor
 
                  StartPos += new Vector2(96, 24);
 
-                 spriteBatch.DrawString(font, strLeave,
+                 spriteBatch.DrawString(font, strMainMenu,
                  StartPos +
                  new Vector2(2, 2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
 
-                 spriteBatch.DrawString(font, strLeave,
+                 spriteBatch.DrawString(font, strMainMenu,
                      StartPos, Color.White,
-                     0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                     0, textOrigin, titleScale, SpriteEffects.None, 0);
 
 
                  // BUTTON A - JOIN GAME!
                  string strJoin = Resources.Join;
-                 string strLeave2 = Resources.Leave;
-                 titleOrigin2 =
+                 string strLeave = Resources.Leave;
+                 textOrigin =
                      new Vector2(0,
                          0);
 
@@ -541,26 +541,26 @@ namespace Calvolor
                  JoinPos +
                  new Vector2(-2, -2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
                  spriteBatch.DrawString(font, strJoin,
                  JoinPos +
                  new Vector2(2, -2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
                  spriteBatch.DrawString(font, strJoin,
                  JoinPos +
                  new Vector2(-2, 2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
                  spriteBatch.DrawString(font, strJoin,
                      JoinPos +
                      new Vector2(2, 2),
                      Color.Black,
-                     0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                     0, textOrigin, titleScale, SpriteEffects.None, 0);
 
                  spriteBatch.DrawString(font, strJoin,
                      JoinPos, Color.White,
-                     0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                     0, textOrigin, titleScale, SpriteEffects.None, 0);
 
 
                  // BUTTON B - LEAVE LOBBY
@@ -568,30 +568,30 @@ namespace Calvolor
                  spriteBatch.Draw(BButton, LeavePos, Color.White);
                  LeavePos += new Vector2(96, 8);
                  // The Leave label gets the same four-copy black outline as Join.
-                 spriteBatch.DrawString(font, strLeave2,
+                 spriteBatch.DrawString(font, strLeave,
                  LeavePos +
                  new Vector2(-2, -2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
-                 spriteBatch.DrawString(font, strLeave2,
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
+                 spriteBatch.DrawString(font, strLeave,
                  LeavePos +
                  new Vector2(2, -2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
-                 spriteBatch.DrawString(font, strLeave2,
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
+                 spriteBatch.DrawString(font, strLeave,
                  LeavePos +
                  new Vector2(-2, 2),
                  Color.Black,
-                 0, titleOrigin2, titleScale, SpriteEffects.None, 0);
-                 spriteBatch.DrawString(font, strLeave2,
+                 0, textOrigin, titleScale, SpriteEffects.None, 0);
+                 spriteBatch.DrawString(font, strLeave,
                      LeavePos +
                      new Vector2(2, 2),
                      Color.Black,
-                     0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                     0, textOrigin, titleScale, SpriteEffects.None, 0);
 
-                 spriteBatch.DrawString(font, strLeave2,
+                 spriteBatch.DrawString(font, strLeave,
                      LeavePos, Color.White,
-                     0, titleOrigin2, titleScale, SpriteEffects.None, 0);
+                     0, textOrigin, titleScale, SpriteEffects.None, 0);
             spriteBatch.End();
         }
 

@@ -96,9 +96,9 @@ namespace Calvolor
             }
             else
             {
-                MessageBoxScreen MessageBoxScreen =
+                MessageBoxScreen messageBox =
                     new MessageBoxScreen(Resources.NotPrivilegedToBuy, false);
-                ScreenManager.AddScreen(MessageBoxScreen, e.PlayerIndex);
+                ScreenManager.AddScreen(messageBox, e.PlayerIndex);
             }
         }
 

@@ -175,7 +175,7 @@ namespace Calvolor
             Rectangle fullscreenRectangle = new Rectangle(0, 0,
                                                            viewport.Width, viewport.Height);
 
-            Rectangle mapRectangle = new Rectangle(viewport.Width / 4, viewport.Height / 4,
+            Rectangle subscreen = new Rectangle(viewport.Width / 4, viewport.Height / 4,
                                                            viewport.Width / 2, viewport.Height / 2);
 
             byte fade = TransitionAlpha;
@@ -184,7 +184,7 @@ namespace Calvolor
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
 
-            spriteBatch.Draw(backgroundTexture, mapRectangle,
+            spriteBatch.Draw(backgroundTexture, subscreen,
                              new Color(fade, fade, fade));
 
             Rectangle heroRectangle = new Rectangle(320 + (int)heroPos, 224, 64, 128);

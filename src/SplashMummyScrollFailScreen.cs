@@ -186,7 +186,7 @@ namespace Calvolor
                 IsExiting = true;
             }
 
-            int done;
+            int i;
 
             // Runs on the first Update only. Mummy 0 enters from the left at 3 per update. The
             // other three start at 2040..2239 (Next(200) yields 0..199), with a random frame phase
@@ -198,11 +198,11 @@ namespace Calvolor
                 baddyPos[0] = -100.0f;
                 baddyDir[0] = 3.0f;
                 baddyFrame[0] = 0.0f;
-                for (done = 1; done < 4; done++)
+                for (i = 1; i < 4; i++)
                 {
-                    baddyPos[done] = 2040 + rnd.Next(200);
-                    baddyFrame[done] = rnd.Next(4);
-                    baddyDir[done] = -3.0f - ((float)rnd.NextDouble() * 1.5f);
+                    baddyPos[i] = 2040 + rnd.Next(200);
+                    baddyFrame[i] = rnd.Next(4);
+                    baddyDir[i] = -3.0f - ((float)rnd.NextDouble() * 1.5f);
                 }
             }
 
@@ -233,14 +233,14 @@ namespace Calvolor
                 heroFrame -= 4.0f;
             }
 
-            for (done = 0; done < 4; done++)
+            for (i = 0; i < 4; i++)
             {
                 // Mummies never turn; each keeps its starting direction for the whole scene.
-                baddyPos[done] += baddyDir[done];
-                baddyFrame[done] += (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
-                while (baddyFrame[done] >= 4.0f)
+                baddyPos[i] += baddyDir[i];
+                baddyFrame[i] += (float)(gameTime.ElapsedGameTime.TotalMilliseconds * 0.005);
+                while (baddyFrame[i] >= 4.0f)
                 {
-                    baddyFrame[done] -= 4.0f;
+                    baddyFrame[i] -= 4.0f;
                 }
             }
 
@@ -252,7 +252,7 @@ namespace Calvolor
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            int done;
+            int i;
 
             // Reached only if Draw runs before the first Update has seeded the scene. Here the
             // leftward mummies start at 3640..3839.
@@ -263,11 +263,11 @@ namespace Calvolor
                 baddyPos[0] = -100.0f;
                 baddyDir[0] = 3.0f;
                 baddyFrame[0] = 0.0f;
-                for (done = 1; done < 4; done++)
+                for (i = 1; i < 4; i++)
                 {
-                    baddyPos[done] = 3640 + rnd.Next(200);
-                    baddyFrame[done] = rnd.Next(4);
-                    baddyDir[done] = -3.0f - ((float)rnd.NextDouble() * 1.5f);
+                    baddyPos[i] = 3640 + rnd.Next(200);
+                    baddyFrame[i] = rnd.Next(4);
+                    baddyDir[i] = -3.0f - ((float)rnd.NextDouble() * 1.5f);
                 }
             }
 
@@ -291,45 +291,45 @@ namespace Calvolor
 
             // All figures share one coordinate space: screen x is 320 plus the position, on a
             // fixed row at y 224, sized 64 by 128 pixels.
-            Rectangle nuhd = new Rectangle(320 + (int)heroPos, 224, 64, 128);
+            Rectangle destRect = new Rectangle(320 + (int)heroPos, 224, 64, 128);
             // Facing follows the sign of heroDir. The plain sprite is drawn first, then the
             // overlay on top, tinted by the colour picked at setup.
             if (heroDir < 0.0f)
             {
-                sb.Draw(heroLeft[(int)heroFrame], nuhd, Color.White);
-                sb.Draw(heroOverLeft[(int)heroFrame], nuhd, colorTable[colorIndex]);
+                sb.Draw(heroLeft[(int)heroFrame], destRect, Color.White);
+                sb.Draw(heroOverLeft[(int)heroFrame], destRect, colorTable[colorIndex]);
             }
 
             if (heroDir >= 0.0f)
             {
                 // Make center-bound
-                nuhd.X = nuhd.X - 32;
+                destRect.X = destRect.X - 32;
                 // Widening to 128 while moving X left by 32 centres the glow on the 64-wide
                 // sprite. For example, heroPos 0 puts the sprite at 320..384 and the glow at
                 // 288..416, both centred on 352. The glow is drawn only while walking right.
-                nuhd.Width = 128;
-                sb.Draw(glowTex, nuhd, Color.White);
+                destRect.Width = 128;
+                sb.Draw(glowTex, destRect, Color.White);
 
 
                 // Back to sprite size.
-                nuhd.X = nuhd.X + 32;
-                nuhd.Width = 64;
-                sb.Draw(heroRight[(int)heroFrame], nuhd, Color.White);
-                sb.Draw(heroOverRight[(int)heroFrame], nuhd, colorTable[colorIndex]);
+                destRect.X = destRect.X + 32;
+                destRect.Width = 64;
+                sb.Draw(heroRight[(int)heroFrame], destRect, Color.White);
+                sb.Draw(heroOverRight[(int)heroFrame], destRect, colorTable[colorIndex]);
             }
 
-            for (done = 0; done < 4; done++)
+            for (i = 0; i < 4; i++)
             {
                 // Mummies are drawn after the hero, so they cover it where they overlap.
-                nuhd = new Rectangle(320 + (int)baddyPos[done], 224, 64, 128);
-                if (baddyDir[done] < 0.0f)
+                destRect = new Rectangle(320 + (int)baddyPos[i], 224, 64, 128);
+                if (baddyDir[i] < 0.0f)
                 {
-                    sb.Draw(baddyLeft[(int)baddyFrame[done]], nuhd, Color.White);
+                    sb.Draw(baddyLeft[(int)baddyFrame[i]], destRect, Color.White);
                 }
 
-                if (baddyDir[done] >= 0.0f)
+                if (baddyDir[i] >= 0.0f)
                 {
-                    sb.Draw(baddyRight[(int)baddyFrame[done]], nuhd, Color.White);
+                    sb.Draw(baddyRight[(int)baddyFrame[i]], destRect, Color.White);
                 }
             }
 

@@ -212,37 +212,37 @@ namespace Calvolor
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
             Rectangle destRect = new Rectangle(0, 0, viewport.Width, viewport.Height);
-            Rectangle destRect2 = new Rectangle(viewport.Width / 4, viewport.Height / 4, viewport.Width / 2, viewport.Height / 2);
+            Rectangle subscreen = new Rectangle(viewport.Width / 4, viewport.Height / 4, viewport.Width / 2, viewport.Height / 2);
             byte colourComponent = TransitionAlpha;
 
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, SamplerState.LinearWrap);
 
-            spriteBatch.Draw(backgroundTexture, destRect2, new Color(colourComponent, colourComponent, colourComponent));
+            spriteBatch.Draw(backgroundTexture, subscreen, new Color(colourComponent, colourComponent, colourComponent));
 
-            Rectangle destRect3 = new Rectangle(320 + (int)heroPos, 224, 64, 128);
+            Rectangle spriteRect = new Rectangle(320 + (int)heroPos, 224, 64, 128);
 
             if (heroDir < 0f)
             {
-                spriteBatch.Draw(heroLeft[(int)heroFrame], destRect3, Color.White);
-                spriteBatch.Draw(heroOverLeft[(int)heroFrame], destRect3, colorTable[colorIndex]);
+                spriteBatch.Draw(heroLeft[(int)heroFrame], spriteRect, Color.White);
+                spriteBatch.Draw(heroOverLeft[(int)heroFrame], spriteRect, colorTable[colorIndex]);
             }
             if (heroDir >= 0f)
             {
-                spriteBatch.Draw(heroRight[(int)heroFrame], destRect3, Color.White);
-                spriteBatch.Draw(heroOverRight[(int)heroFrame], destRect3, colorTable[colorIndex]);
+                spriteBatch.Draw(heroRight[(int)heroFrame], spriteRect, Color.White);
+                spriteBatch.Draw(heroOverRight[(int)heroFrame], spriteRect, colorTable[colorIndex]);
             }
 
-            destRect3 = new Rectangle(320 + (int)baddyPos, 224, 64, 128);
+            spriteRect = new Rectangle(320 + (int)baddyPos, 224, 64, 128);
 
             if (baddyDir < 0f)
             {
-                spriteBatch.Draw(baddyLeft[(int)baddyFrame], destRect3, Color.White);
+                spriteBatch.Draw(baddyLeft[(int)baddyFrame], spriteRect, Color.White);
             }
             if (baddyDir >= 0f)
             {
-                spriteBatch.Draw(baddyRight[(int)baddyFrame], destRect3, Color.White);
+                spriteBatch.Draw(baddyRight[(int)baddyFrame], spriteRect, Color.White);
             }
 
             spriteBatch.Draw(overlayTexture, destRect, new Color(colourComponent, colourComponent, colourComponent));

@@ -106,22 +106,22 @@ namespace Calvolor
                     if (pos > text.Length)
                         pos = text.Length;
 
-                    // First moves past the characters for which IsAlpha is true, stopping at the
-                    // first one where it is false.
+                    // First moves past the characters that are not letters, stopping at the first
+                    // letter.
                     while (pos < text.Length)
                     {
-                        if (IsAlpha(text[pos]))
+                        if (IsNotLetter(text[pos]))
                             ++pos;
                         else
                             break;
                     }
 
-                    // Then moves past the characters for which IsAlpha is false, so the cut falls
-                    // where IsAlpha turns true again. The remaining text goes round the outer loop
+                    // Then moves past the letters, so the cut falls at the first character after
+                    // them that is not a letter. The remaining text goes round the outer loop
                     // again.
                     while (pos < text.Length)
                     {
-                        if (IsAlpha(text[pos]))
+                        if (IsNotLetter(text[pos]))
                             break;
                         ++pos;
                     }
@@ -147,7 +147,7 @@ namespace Calvolor
             texts_ = new List<Text>();
         }
 
-        public static bool IsAlpha(char ch)
+        public static bool IsNotLetter(char ch)
         {
             // Returns true for any character outside A–Z and a–z, such as a space or a digit, and
             // false for letters.

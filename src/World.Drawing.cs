@@ -534,12 +534,12 @@ namespace Calvolor
 
                 floorSourceRect.Width = 16;
                 floorSourceRect.Height = 16;
-                for (int boo = 0; boo < entlist.Count; boo++)
+                for (int n = 0; n < entlist.Count; n++)
                 {
-                    if(entlist[boo].lives > 0 && entlist[boo].bSafe == false)
+                    if(entlist[n].lives > 0 && entlist[n].bSafe == false)
                     {
-                        float x = ((entlist[boo].Location.X) / 10.0f) * scaleMultiplier;
-                        float y = ((entlist[boo].Location.Y - 32 * 5) / 10.0f) * scaleMultiplier;
+                        float x = ((entlist[n].Location.X) / 10.0f) * scaleMultiplier;
+                        float y = ((entlist[n].Location.Y - 32 * 5) / 10.0f) * scaleMultiplier;
 
                         rectangle.X = (int)x + offset_x;
                         rectangle.Y = (int)y + offset_y;
@@ -548,24 +548,24 @@ namespace Calvolor
 
                         // Baddies
 
-                        if(entlist[boo].bBaddy)
+                        if(entlist[n].bBaddy)
                         {
                             // baddy
-                            if (entlist[boo].type == (int)Room.EntityType.MUMMY)
+                            if (entlist[n].type == (int)Room.EntityType.MUMMY)
                             {
-                                spriteBatch.Draw(baddySpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                spriteBatch.Draw(baddySpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
                             // Sword
-                            if (entlist[boo].type == (int)Room.EntityType.SWORD)
+                            if (entlist[n].type == (int)Room.EntityType.SWORD)
                             {
-                                spriteBatch.Draw(bladeSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                spriteBatch.Draw(bladeSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
                             // Crocodile Monster
-                            if (entlist[boo].type == (int)Room.EntityType.CROC)
+                            if (entlist[n].type == (int)Room.EntityType.CROC)
                             {
-                                if(entlist[boo].dir == Room.Dirs.RIGHT || entlist[boo].dir == Room.Dirs.LEFT)
+                                if(entlist[n].dir == Room.Dirs.RIGHT || entlist[n].dir == Room.Dirs.LEFT)
                                 {
                                     rectangle.Width *= 2;
                                 }
@@ -575,52 +575,52 @@ namespace Calvolor
                                 rectangle.Width += (int)(8 * scaleMultiplier);
                                 rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                spriteBatch.Draw(crocSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                spriteBatch.Draw(crocSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
 
                             // snake
-                            if (entlist[boo].type == (int)Room.EntityType.SNAKE)
+                            if (entlist[n].type == (int)Room.EntityType.SNAKE)
                             {
-                                if (entlist[boo].dir == Room.Dirs.RIGHT || entlist[boo].dir == Room.Dirs.LEFT)
+                                if (entlist[n].dir == Room.Dirs.RIGHT || entlist[n].dir == Room.Dirs.LEFT)
                                 {
                                     rectangle.X -= (int)(8 * scaleMultiplier);
                                     rectangle.Width *= 2;
                                 }
 
-                                spriteBatch.Draw(snakeSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                spriteBatch.Draw(snakeSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
                             // Bat
-                            if (entlist[boo].type == (int)Room.EntityType.BAT)
+                            if (entlist[n].type == (int)Room.EntityType.BAT)
                             {
                                 rectangle.X -= (int)(4 * scaleMultiplier);
                                 rectangle.Y -= (int)(4 * scaleMultiplier);
                                 rectangle.Width += (int)(8 * scaleMultiplier);
                                 rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                spriteBatch.Draw(batSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                spriteBatch.Draw(batSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
                         }
 
                             // Bikini Vixen !!!
-                            else if (entlist[boo].type == (int)Room.EntityType.BIKINI)
+                            else if (entlist[n].type == (int)Room.EntityType.BIKINI)
                             {
                                 rectangle.X -= (int)(4 * scaleMultiplier);
                                 rectangle.Y -= (int)(4 * scaleMultiplier);
                                 rectangle.Width += (int)(8 * scaleMultiplier);
                                 rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                spriteBatch.Draw(bikiniSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
+                                spriteBatch.Draw(bikiniSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
 
 
-                                spriteBatch.Draw(bikiniOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
-                                    colorTable[entlist[boo].dotNumber -1]);
+                                spriteBatch.Draw(bikiniOverSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                    colorTable[entlist[n].dotNumber -1]);
                             }
 
                             else        // Start Drawing Good Guys
                             {
-                                if (entlist[boo].bGotScroll == true)
+                                if (entlist[n].bGotScroll == true)
                                 {
                                     rectangle.X -= (int)(16 * scaleMultiplier);
                                     rectangle.Y -= (int)(8 * scaleMultiplier);
@@ -633,27 +633,27 @@ namespace Calvolor
                                     rectangle.Height = (int)(32 * scaleMultiplier);
 
 
-                                    if (entlist[boo].type == (int)Room.EntityType.HERO)
+                                    if (entlist[n].type == (int)Room.EntityType.HERO)
                                     {
-                                        spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
-                                        spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
-                                            colorTable[entlist[boo].dotNumber - 1]);
+                                        spriteBatch.Draw(heroSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                        spriteBatch.Draw(overSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                            colorTable[entlist[n].dotNumber - 1]);
                                     }
 
                                     // Apologies for this.
-                                    if (entlist[boo].type == (int)Room.EntityType.LARA)
+                                    if (entlist[n].type == (int)Room.EntityType.LARA)
                                     {
                                         rectangle.X -= (int)(4 * scaleMultiplier);
                                         rectangle.Y -= (int)(4 * scaleMultiplier);
                                         rectangle.Width += (int)(8 * scaleMultiplier);
                                         rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                        spriteBatch.Draw(laraSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, Color.White);
-                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
-                                            colorTable[entlist[boo].dotNumber - 1]);
+                                        spriteBatch.Draw(laraSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                            colorTable[entlist[n].dotNumber - 1]);
                                     }
 
-                                    spriteBatch.DrawString(gameFont, string.Format("{0}", (int)entlist[boo].timeScroll),
+                                    spriteBatch.DrawString(gameFont, string.Format("{0}", (int)entlist[n].timeScroll),
                                         new Vector2(rectangle.X, rectangle.Y - 10 * scaleMultiplier), Color.White,
                                         0, new Vector2(0, 0), new Vector2(0.5f, 0.5f), SpriteEffects.None, 0.0f);
                                 }
@@ -661,10 +661,10 @@ namespace Calvolor
                                 {
                                     byte alpha = 0xFF;
 
-                                    if (entlist[boo].timeRecovering > 0.0f)
+                                    if (entlist[n].timeRecovering > 0.0f)
                                     {
 
-                                        if ((int)(entlist[boo].timeRecovering * 10) % 2 == 0)
+                                        if ((int)(entlist[n].timeRecovering * 10) % 2 == 0)
                                         {
                                             alpha = 0x80;
                                         }
@@ -674,24 +674,24 @@ namespace Calvolor
                                         }
                                     }
 
-                                    if (entlist[boo].type == (int)Room.EntityType.HERO)
+                                    if (entlist[n].type == (int)Room.EntityType.HERO)
                                     {
-                                        spriteBatch.Draw(heroSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
-                                        spriteBatch.Draw(overSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
-                                            new Color(colorTable[entlist[boo].dotNumber - 1].R, colorTable[entlist[boo].dotNumber - 1].G, colorTable[entlist[boo].dotNumber - 1].B, alpha));
+                                        spriteBatch.Draw(heroSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
+                                        spriteBatch.Draw(overSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                            new Color(colorTable[entlist[n].dotNumber - 1].R, colorTable[entlist[n].dotNumber - 1].G, colorTable[entlist[n].dotNumber - 1].B, alpha));
                                     }
 
                                     // Apologies for this.
-                                    if (entlist[boo].type == (int)Room.EntityType.LARA)
+                                    if (entlist[n].type == (int)Room.EntityType.LARA)
                                     {
                                         rectangle.X -= (int)(4 * scaleMultiplier);
                                         rectangle.Y -= (int)(4 * scaleMultiplier);
                                         rectangle.Width += (int)(8 * scaleMultiplier);
                                         rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                        spriteBatch.Draw(laraSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
-                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[boo].dir][(int)entlist[boo].frame], rectangle,
-                                            new Color(colorTable[entlist[boo].dotNumber - 1].R, colorTable[entlist[boo].dotNumber - 1].G, colorTable[entlist[boo].dotNumber - 1].B, alpha));
+                                        spriteBatch.Draw(laraSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
+                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                            new Color(colorTable[entlist[n].dotNumber - 1].R, colorTable[entlist[n].dotNumber - 1].G, colorTable[entlist[n].dotNumber - 1].B, alpha));
                                     }
                                 }
                             }

@@ -86,14 +86,14 @@ namespace Calvolor
                                 else
                                 {
                                     bool bFound = false;
-                                    bool bCashAvail = false;
+                                    bool bAnyFloor = false;
                                     for (int j = 0; j < height; j++)
                                     {
                                         for (int k = 0; k < width; k++)
                                         {
                                             if (CurrentMap[j * width + k] < 65)
                                             {
-                                                bCashAvail = true;
+                                                bAnyFloor = true;
                                             }
                                             if (CurrentMap[j * width + k] >= 20 && CurrentMap[j * width + k] < 28)
                                             {
@@ -139,21 +139,21 @@ namespace Calvolor
                                     }
                                     if (!bFound)
                                     {
-                                        int room = -1;
+                                        int tile = -1;
                                         int count = 0;
                                         int randx = 0;
                                         int randy = 0;
-                                        if (bCashAvail)
+                                        if (bAnyFloor)
                                         {
-                                            while (room != 0)
+                                            while (tile != 0)
                                             {
                                                 randx = rnd.Next(width);
                                                 randy = rnd.Next(height);
-                                                room = CurrentMap[((randy) * width) + randx];
+                                                tile = CurrentMap[((randy) * width) + randx];
                                                 count++;
-                                                if (count > 256 && room < 65)
+                                                if (count > 256 && tile < 65)
                                                 {
-                                                    room = 0;
+                                                    tile = 0;
                                                     count = 31;
                                                 }
                                             }
