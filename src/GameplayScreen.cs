@@ -663,8 +663,6 @@ namespace Calvolor
 
         private bool HandlePlayerInput(InputState input, PlayerIndex playerIndex, byte Id)
         {
-            KeyboardState keyboardState = input.CurrentKeyboardStates[(int)playerIndex];
-
             GamePadState gamepadState = input.CurrentGamePadStates[(int)playerIndex];
 
             for (int i = 0; i < world.Entlist.Count; ++i)
@@ -696,7 +694,6 @@ namespace Calvolor
                         return false;
                     }
 
-            Vector2 movement = Vector2.Zero;
             int buttons = 0;
 
             Vector2 thumbstick = gamepadState.ThumbSticks.Left;
@@ -1172,18 +1169,16 @@ namespace Calvolor
 
                     for (int ctr = 0; ctr < 4; ++ctr)
                     {
-                        int counter = ctr + 1;
-
                         if (ScreenManager.game.playerList[ctr].IsReady)
                         {
                             Entity ply = new Entity();
                             ply.IsPlayer = true;
-                            ply.controller = (byte)(250 + (byte)ctr);
+                            ply.controller = (byte)(250 + ctr);
                             ply.UID = ++world.nextUID;
                             ply.bBaddy = false;
                             ply.bBikini = false;
                             ply.type = (byte)Entity.ENTTYPE.HERO;
-                            ply.dotNumber = counter;
+                            ply.dotNumber = ctr + 1;
                             ply.score = 0;
                             ply.lives = 5;
                             ply.dir = 2;

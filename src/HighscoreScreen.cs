@@ -177,8 +177,6 @@ namespace Calvolor
             {
                 MenuEntry menuEntry = MenuEntries[i];
 
-                Vector2 arrowPos = new Vector2(0, 0);
-
                 selectRect.X = (int)position.X - 48;
                 selectRect.Y = (int)position.Y - 18;
                 selectRect.Width = 32;
@@ -196,10 +194,7 @@ namespace Calvolor
                 position.Y += menuEntry.GetHeight(this);
             }
 
-            position = new Vector2(640, 150);
             Vector2 titlePos = new Vector2(640,72);
-            Vector2 origin = font.MeasureString(MenuTitle) / 2;
-            Vector2 titleOrigin = new Vector2(0, 0);
             Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // The title rises by up to 100 pixels with the same squared offset.

@@ -241,7 +241,7 @@ namespace Calvolor
 
                             // The box is bound to the pad that pressed Start.
                             ScreenManager.AddScreen(confirmStartMessageBox,
-                                                    (PlayerIndex)((int)player));
+                                                    player);
                         }
                         else
                         {
@@ -418,11 +418,10 @@ namespace Calvolor
 
 
             // Draws the lobby title
-            string title = Resources.Lobby;
             // The title texture's top-left corner; it slides vertically with the same eased offset
             // as the panels.
             Vector2 titlePosition = new Vector2(640, 80);
-            Vector2 textOrigin = font.MeasureString(title) / 2;
+            Vector2 textOrigin;
             // The title's alpha follows the transition, so it fades along with the slide.
             Color titleColor = new Color(255,255,255, (int)TransitionAlpha);
             float titleScale = 1.25f;

@@ -188,17 +188,14 @@ namespace Calvolor
                }
            }
 
-           int i = playerX;
-           int j = playerY;
-           
 
            // if there's no player, then nothing to do!
-           if (i == -1 || j == -1)
+           if (playerX == -1 || playerY == -1)
                return;
 
            // Other squares must already be 10000 from ClearLogic or ClearSquares, or smaller
            // values left from an earlier run survive.
-           _squares[i, j].DistanceSteps = 0;//Update distance to reach player squares.
+           _squares[playerX, playerY].DistanceSteps = 0;//Update distance to reach player squares.
 
            #region Calculate steps to reach Player Squares
            bool bFoundOne;

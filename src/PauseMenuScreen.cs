@@ -176,8 +176,7 @@ namespace Calvolor
 
             spriteBatch.Begin();
 
-            Rectangle menuborder = new Rectangle();
-            menuborder = new Rectangle((int)position.X - 16, (int)position.Y - 32, 0, 0);
+            Rectangle menuborder = new Rectangle((int)position.X - 16, (int)position.Y - 32, 0, 0);
 
             for (int i = 0; i < MenuEntries.Count; i++)
             {
@@ -195,11 +194,11 @@ namespace Calvolor
 
             spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture,
                 stencil,
-                new Color((byte)0, (byte)0, (byte)0, (byte)64));
+                new Color(0, 0, 0, 64));
 
             spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture,
                menuborder,
-                new Color((byte)255, (byte)255, (byte)255, (byte)255));
+                new Color(255, 255, 255, 255));
 
 
             // Draw each menu entry in turn.
@@ -216,7 +215,7 @@ namespace Calvolor
             Vector2 titlePosition = new Vector2(640, 144);
             Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
-            titlePosition.Y -= (float)transitionOffset * 100;
+            titlePosition.Y -= transitionOffset * 100;
 
             spriteBatch.Draw(titleTexture, titlePosition, titleColor);
 

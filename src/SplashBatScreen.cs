@@ -168,7 +168,7 @@ namespace Calvolor
                 }
             }
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target,
-                                               new Color((byte)32, (byte)32, (byte)32), 0, 0);
+                                               new Color(32, 32, 32), 0, 0);
             // Draw the background rectangle.
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 

@@ -84,15 +84,15 @@ namespace Calvolor
                     break;
                 case 512:
                     title = "Crocodile Unlocked";
-                    message = Resources.UnlockedCroc; ;
+                    message = Resources.UnlockedCroc;
                     break;
                 case 1024:
                     title = "Tourist Unlocked";
-                    message = Resources.UnlockedBikini; ;
+                    message = Resources.UnlockedBikini;
                     break;
                 case 2048:
                     title = "Dr Jones Unlocked";
-                    message = Resources.UnlockedLara; ;
+                    message = Resources.UnlockedLara;
                     break;
 
                 default:
@@ -142,7 +142,7 @@ namespace Calvolor
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_guardian");
                     break;
                 case 512:
-                    picture = content.Load<Texture2D>("sprites/ui/unlocked_croc"); ;
+                    picture = content.Load<Texture2D>("sprites/ui/unlocked_croc");
                     break;
                 case 256:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_bat");
@@ -151,10 +151,10 @@ namespace Calvolor
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_snake");
                     break;
                 case 1024:
-                    picture = content.Load<Texture2D>("sprites/ui/unlocked_bikini"); ;
+                    picture = content.Load<Texture2D>("sprites/ui/unlocked_bikini");
                     break;
                 case 2048:
-                    picture = content.Load<Texture2D>("sprites/ui/unlocked_lara"); ;
+                    picture = content.Load<Texture2D>("sprites/ui/unlocked_lara");
                     break;
 
                 default:

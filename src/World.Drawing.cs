@@ -99,8 +99,8 @@ namespace Calvolor
                 Rectangle rectangle = new Rectangle();
                 Rectangle floorSourceRect = new Rectangle();
 
-                floorSourceRect.Width = (int)(16.0f);
-                floorSourceRect.Height = (int)(16.0f);
+                floorSourceRect.Width = 16;
+                floorSourceRect.Height = 16;
 
                 rectangle.Width = (int)(80 * scaleMultiplier);
                 rectangle.Height = (int)(64 * scaleMultiplier);
@@ -553,13 +553,13 @@ namespace Calvolor
                             // baddy
                             if (entlist[n].type == (int)Room.EntityType.MUMMY)
                             {
-                                spriteBatch.Draw(baddySpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                spriteBatch.Draw(baddySpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
                             // Sword
                             if (entlist[n].type == (int)Room.EntityType.SWORD)
                             {
-                                spriteBatch.Draw(bladeSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                spriteBatch.Draw(bladeSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
                             // Crocodile Monster
@@ -575,7 +575,7 @@ namespace Calvolor
                                 rectangle.Width += (int)(8 * scaleMultiplier);
                                 rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                spriteBatch.Draw(crocSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                spriteBatch.Draw(crocSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
 
@@ -588,7 +588,7 @@ namespace Calvolor
                                     rectangle.Width *= 2;
                                 }
 
-                                spriteBatch.Draw(snakeSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                spriteBatch.Draw(snakeSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
 
                             // Bat
@@ -599,7 +599,7 @@ namespace Calvolor
                                 rectangle.Width += (int)(8 * scaleMultiplier);
                                 rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                spriteBatch.Draw(batSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                spriteBatch.Draw(batSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
                             }
                         }
 
@@ -611,10 +611,10 @@ namespace Calvolor
                                 rectangle.Width += (int)(8 * scaleMultiplier);
                                 rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                spriteBatch.Draw(bikiniSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                spriteBatch.Draw(bikiniSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
 
 
-                                spriteBatch.Draw(bikiniOverSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                spriteBatch.Draw(bikiniOverSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle,
                                     colorTable[entlist[n].dotNumber -1]);
                             }
 
@@ -635,8 +635,8 @@ namespace Calvolor
 
                                     if (entlist[n].type == (int)Room.EntityType.HERO)
                                     {
-                                        spriteBatch.Draw(heroSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
-                                        spriteBatch.Draw(overSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                        spriteBatch.Draw(heroSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                        spriteBatch.Draw(overSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle,
                                             colorTable[entlist[n].dotNumber - 1]);
                                     }
 
@@ -648,8 +648,8 @@ namespace Calvolor
                                         rectangle.Width += (int)(8 * scaleMultiplier);
                                         rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                        spriteBatch.Draw(laraSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
-                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                        spriteBatch.Draw(laraSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, Color.White);
+                                        spriteBatch.Draw(laraOverSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle,
                                             colorTable[entlist[n].dotNumber - 1]);
                                     }
 
@@ -676,8 +676,8 @@ namespace Calvolor
 
                                     if (entlist[n].type == (int)Room.EntityType.HERO)
                                     {
-                                        spriteBatch.Draw(heroSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
-                                        spriteBatch.Draw(overSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                        spriteBatch.Draw(heroSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
+                                        spriteBatch.Draw(overSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle,
                                             new Color(colorTable[entlist[n].dotNumber - 1].R, colorTable[entlist[n].dotNumber - 1].G, colorTable[entlist[n].dotNumber - 1].B, alpha));
                                     }
 
@@ -689,8 +689,8 @@ namespace Calvolor
                                         rectangle.Width += (int)(8 * scaleMultiplier);
                                         rectangle.Height += (int)(8 * scaleMultiplier);
 
-                                        spriteBatch.Draw(laraSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
-                                        spriteBatch.Draw(laraOverSpriteList[(int)entlist[n].dir][(int)entlist[n].frame], rectangle,
+                                        spriteBatch.Draw(laraSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle, new Color(0xFF, 0xFF, 0xFF, (int)alpha));
+                                        spriteBatch.Draw(laraOverSpriteList[entlist[n].dir][(int)entlist[n].frame], rectangle,
                                             new Color(colorTable[entlist[n].dotNumber - 1].R, colorTable[entlist[n].dotNumber - 1].G, colorTable[entlist[n].dotNumber - 1].B, alpha));
                                     }
                                 }

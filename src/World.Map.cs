@@ -431,30 +431,30 @@ namespace Calvolor
 						this.current_map[i * this.width + j] = map[i * this.width + j];
 						if (this.current_map[i * this.width + j] == 1)
 						{
-							this.startLocations[0] = new Vector2((float)(j * 160), (float)(i * 160));
-							this.startLocations[1] = new Vector2((float)(j * 160), (float)(i * 160));
-							this.startLocations[2] = new Vector2((float)(j * 160), (float)(i * 160));
-							this.startLocations[3] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.startLocations[0] = new Vector2(j * 160, i * 160);
+							this.startLocations[1] = new Vector2(j * 160, i * 160);
+							this.startLocations[2] = new Vector2(j * 160, i * 160);
+							this.startLocations[3] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 5)
 						{
-							this.exitLocations[0] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.exitLocations[0] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 6)
 						{
-							this.exitLocations[1] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.exitLocations[1] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 7)
 						{
-							this.exitLocations[2] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.exitLocations[2] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 8)
 						{
-							this.exitLocations[3] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.exitLocations[3] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 11)
@@ -481,22 +481,22 @@ namespace Calvolor
 						}
 						if (this.current_map[i * this.width + j] == 5)
 						{
-							this.startLocations[0] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.startLocations[0] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 6)
 						{
-							this.startLocations[1] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.startLocations[1] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 7)
 						{
-							this.startLocations[2] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.startLocations[2] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 8)
 						{
-							this.startLocations[3] = new Vector2((float)(j * 160), (float)(i * 160));
+							this.startLocations[3] = new Vector2(j * 160, i * 160);
 							this.current_map[i * this.width + j] = 32;
 						}
 						if (this.current_map[i * this.width + j] == 0)
@@ -823,10 +823,10 @@ namespace Calvolor
 								score += 100;
 								for (int m = 0; m < 8; m++)
 								{
-									this.cashEntities[this.cashCtr].location = new Vector2((float)(j * 16 + World.rnd.Next(64)), (float)(i * 16 - World.rnd.Next(32)));
+									this.cashEntities[this.cashCtr].location = new Vector2(j * 16 + World.rnd.Next(64), i * 16 - World.rnd.Next(32));
 									this.cashEntities[this.cashCtr].verticalSpeed = World.rnd.Next(24);
 									this.cashEntities[this.cashCtr].time = 3 + World.rnd.Next(4);
-									this.cashEntities[this.cashCtr].scale = (float)(25 + World.rnd.Next(75)) / 100f;
+									this.cashEntities[this.cashCtr].scale = (25 + World.rnd.Next(75)) / 100f;
 									this.cashEntities[this.cashCtr].bActive = true;
 									this.cashCtr++;
 									if (this.cashCtr == 64)
@@ -944,8 +944,7 @@ namespace Calvolor
 							}
 							if (room == 700)
 							{
-								int enemyType = this.current_map[i * this.width + j + 2];
-								enemyType -= 900;
+								int enemyType = this.current_map[i * this.width + j + 2] - 900;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
 								this.current_map[(i - 2) * this.width + j + 2] = 32;
 								this.current_map[(i - 2) * this.width + j + 3] = 32;
@@ -954,7 +953,7 @@ namespace Calvolor
 								this.current_map[(i - 1) * this.width + j + 3] = 32;
 								this.current_map[i * this.width + j + 2] = 32;
 								Entity entity = new Entity();
-								entity.Location = new Vector2((float)((j + 2) * 160), (float)((i - 2) * 160));
+								entity.Location = new Vector2((j + 2) * 160, (i - 2) * 160);
 								entity.oldLoc = entity.Location;
 								entity.controller = 254;
 								entity.UID = ++this.nextUID;
@@ -1041,7 +1040,7 @@ namespace Calvolor
 								this.current_map[i * this.width + j + 2] = 32;
 								Entity entity2 = new Entity();
 								entity2.controller = 254;
-								entity2.Location = new Vector2((float)((j + 2) * 160), (float)((i - 2) * 160));
+								entity2.Location = new Vector2((j + 2) * 160, (i - 2) * 160);
 								entity2.UID = ++this.nextUID;
 								entity2.bBaddy = false;
 								entity2.bBikini = false;
