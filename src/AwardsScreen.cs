@@ -273,7 +273,7 @@ namespace Calvolor
                 // gradient box so that it sits behind it.
                 Rectangle backBoard = new Rectangle(rect.X + 40, rect.Y + 48, rect.Width, rect.Height);
                 spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture, backBoard, new Color(0, 0, 0, 64));
-                spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, rect, new Color(255, 255, 255, 255));
+                spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, rect, Color.White);
             }
 
             for (int i = 0; i < MenuEntries.Count; i++)

@@ -193,7 +193,7 @@ namespace Calvolor
 
             spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture,
                menuborder,
-                new Color(255, 255, 255, 255));
+                Color.White);
 
 
 

@@ -45,7 +45,7 @@ namespace Calvolor
             {
                 if (type != (byte)ENTTYPE.SECONDARYHERO)
                     input = value;
-                else if (value == 0)
+                else if (value == (int)Hero.Input.HeroInput.Nothing)
                     searched = true;
                 else if (searched)
                     input = value;
@@ -125,7 +125,7 @@ namespace Calvolor
                 // the second hero waits for a way searched from this tile
                 if (type == (byte)ENTTYPE.SECONDARYHERO)
                 {
-                    input = 0;
+                    input = (int)Hero.Input.HeroInput.Nothing;
                     searched = false;
                 }
                 if (!bBaddy && !bBikini)
@@ -215,7 +215,7 @@ namespace Calvolor
             }
 
             // the cell above an exit room's doorway: the relic opens it to key holders, who open it for all
-            if (x >= 2 && world.current_map[(y + 1) * world.width + x - 2] == 500)
+            if (x >= 2 && world.current_map[(y + 1) * world.width + x - 2] == (int)World.RoomTypes.ExitRoom)
             {
                 if (world.unlocked == 1 && bGotKey)
                 {
@@ -298,7 +298,7 @@ namespace Calvolor
             if (!world.Entlist.Exists(e => !e.bBaddy && !e.bBikini && e.lives > 0 && !e.bSafe))
                 lives = 0;
 
-            Input = 0;
+            Input = (int)Hero.Input.HeroInput.Nothing;
             if (leader != null && Vector2.Distance(Location, leader.Location) > 160f)
                 Roam(world, leader);
         }

@@ -362,7 +362,7 @@ namespace Calvolor
                         for (int i = 0; i < world.Entlist.Count; ++i)
                         {
                             world.Entlist[i].currentKills = 0;
-                            if (world.Entlist[i].type == 7)
+                            if (world.Entlist[i].type == (byte)Room.EntityType.SWORD)
                             {
                                 world.Entlist.Remove(world.Entlist[i]);
                                 i--;
@@ -461,12 +461,12 @@ namespace Calvolor
                                     }
 
                                     if (world.Entlist[i].controller != 254)
-                                        world.Entlist[i].Input = 0;
+                                        world.Entlist[i].Input = (int)Hero.Input.HeroInput.Nothing;
                                 }
                                 else if (world.Entlist[i].lives > 0)
                                 {
                                     bAllLost = false;
-                                    world.Entlist[i].Input = 4;
+                                    world.Entlist[i].Input = (int)Hero.Input.HeroInput.Up;
                                     world.Entlist[i].Update(gameTime, world);
                                 }
                             }
@@ -698,44 +698,44 @@ namespace Calvolor
 
             Vector2 thumbstick = gamepadState.ThumbSticks.Left;
             if (thumbstick.X < -0.6)
-                buttons |= 1;
+                buttons |= (int)Hero.Input.HeroInput.Left;
 
             if (thumbstick.X > 0.6)
-                buttons |= 2;
+                buttons |= (int)Hero.Input.HeroInput.Right;
 
             if (thumbstick.Y > 0.6)
-                buttons |= 4;
+                buttons |= (int)Hero.Input.HeroInput.Up;
 
             if (thumbstick.Y < -0.6)
-                buttons |= 8;
+                buttons |= (int)Hero.Input.HeroInput.Down;
 
             if (buttons == 0)
             {
                 thumbstick = gamepadState.ThumbSticks.Right;
                 if (thumbstick.X < -0.6)
-                    buttons |= 1;
+                    buttons |= (int)Hero.Input.HeroInput.Left;
 
                 if (thumbstick.X > 0.6)
-                    buttons |= 2;
+                    buttons |= (int)Hero.Input.HeroInput.Right;
 
                 if (thumbstick.Y > 0.6)
-                    buttons |= 4;
+                    buttons |= (int)Hero.Input.HeroInput.Up;
 
                 if (thumbstick.Y < -0.6)
-                    buttons |= 8;
+                    buttons |= (int)Hero.Input.HeroInput.Down;
             }
 
             if (buttons == 0)
             {
                 if (gamepadState.DPad.Left == ButtonState.Pressed)
-                    buttons |= 1;
+                    buttons |= (int)Hero.Input.HeroInput.Left;
                 else if (gamepadState.DPad.Right == ButtonState.Pressed)
-                    buttons |= 2;
+                    buttons |= (int)Hero.Input.HeroInput.Right;
 
                 if (gamepadState.DPad.Up == ButtonState.Pressed)
-                    buttons |= 4;
+                    buttons |= (int)Hero.Input.HeroInput.Up;
                 else if (gamepadState.DPad.Down == ButtonState.Pressed)
-                    buttons |= 8;
+                    buttons |= (int)Hero.Input.HeroInput.Down;
             }
 
             if (gamepadState.Buttons.A == ButtonState.Pressed)
@@ -781,19 +781,19 @@ namespace Calvolor
                 {
                     switch (world.Entlist[ctr].type)
                     {
-                        case 1:
+                        case (byte)Room.EntityType.MUMMY:
                             world.SfxMummy.Play();
                             break;
-                        case 6:
+                        case (byte)Room.EntityType.CROC:
                             world.SfxMummy.Play();
                             break;
-                        case 2:
+                        case (byte)Room.EntityType.SNAKE:
                             world.SfxSnake.Play();
                             break;
-                        case 5:
+                        case (byte)Room.EntityType.BAT:
                             world.SfxBat.Play();
                             break;
-                        case 7:
+                        case (byte)Room.EntityType.SWORD:
                             world.SfxBuzzsawCut.Play(1f, 0f, 0f);
                             break;
                     }
@@ -807,7 +807,7 @@ namespace Calvolor
                             int playerNumber = world.Entlist[other].controller - 250;
                             world.Entlist[other].timeRumble = 1f;
 
-                            if (world.Entlist[ctr].type != 7)
+                            if (world.Entlist[ctr].type != (byte)Room.EntityType.SWORD)
                                 world.Entlist[other].currentKills++;
 
                             AwardsComponent awards = AwardsComponent.Find<IGameComponent>(NetworkStateManagementGame.Global.Components, FilterAwards) as AwardsComponent;
@@ -819,7 +819,7 @@ namespace Calvolor
                                 if (world.Entlist[other].currentKills > ScreenManager.game.playerRecords[playerNumber].maxKills)
                                     ScreenManager.game.playerRecords[playerNumber].maxKills = world.Entlist[other].currentKills;
 
-                                if (world.Entlist[ctr].type != 7)
+                                if (world.Entlist[ctr].type != (byte)Room.EntityType.SWORD)
                                     ScreenManager.game.playerRecords[playerNumber].kills++;
 
                                 switch (world.Entlist[other].currentKills)
@@ -1181,7 +1181,7 @@ namespace Calvolor
                             ply.dotNumber = ctr + 1;
                             ply.score = 0;
                             ply.lives = 5;
-                            ply.dir = 2;
+                            ply.dir = Constants.DIRECTION_SOUTH;
                             ply.bSafe = false;
                             ply.bGotScroll = false;
                             ply.bGotKey = false;
@@ -1210,7 +1210,7 @@ namespace Calvolor
                             else
                                 world.Entlist[i].Location = world.startLocations[i % 4];
 
-                            world.Entlist[i].dir = 2;
+                            world.Entlist[i].dir = Constants.DIRECTION_SOUTH;
                             world.Entlist[i].oldLoc = world.Entlist[i].Location;
                             world.Entlist[i].bSafe = false;
                             world.Entlist[i].bGotScroll = false;
@@ -1326,7 +1326,7 @@ namespace Calvolor
                     baddy.bNew = false;
                     baddy.UID = ++world.nextUID;
                     baddy.bBaddy = true;
-                    baddy.type = 1;
+                    baddy.type = (byte)Room.EntityType.MUMMY;
                     baddy.lives = 1;
                     baddy.bEscaped = true;
 

@@ -170,7 +170,7 @@ namespace Calvolor
                 selectRect.Height);
 
             sb.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture, shadowRect, new Color(0, 0, 0, 64));
-            sb.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, selectRect, new Color(255,255,255,255));
+            sb.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, selectRect, Color.White);
 
             // Draw each menu entry in turn.
             for (int i = 0; i < MenuEntries.Count; ++i)

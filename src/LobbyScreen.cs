@@ -214,7 +214,7 @@ namespace Calvolor
         {
             // Pad indices 0 to 3 line up with playerList indices, so pad n's Start counts only if
             // slot n itself is ready.
-            for (PlayerIndex player = (PlayerIndex)0; player <= (PlayerIndex)3; player++)
+            for (PlayerIndex player = PlayerIndex.One; player <= PlayerIndex.Four; player++)
             {
                 GamePadState gamePadState = input.CurrentGamePadStates[(int)player];
 
@@ -365,7 +365,7 @@ namespace Calvolor
             bigRectangle.X -= 40;
             // The gradient outline uses the same size, shifted 40 left and 48 up from the fill.
             bigRectangle.Y -= 48;
-            spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, bigRectangle, new Color(255, 255, 255, 255));
+            spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, bigRectangle, Color.White);
 
 
 
@@ -379,7 +379,7 @@ namespace Calvolor
             // DRAW OUTLINE
             smallRectangle.X -= 40;
             smallRectangle.Y -= 48;
-            spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, smallRectangle, new Color(255, 255, 255, 255));
+            spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, smallRectangle, Color.White);
 
 
 
@@ -389,7 +389,7 @@ namespace Calvolor
             spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.blankTexture, middleBigRectangle, new Color(0,0,0,64));
             middleBigRectangle.X -= 40;
             middleBigRectangle.Y -= 48;
-            spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, middleBigRectangle, new Color(255, 255, 255, 255));
+            spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture, middleBigRectangle, Color.White);
 
 
 
@@ -435,9 +435,7 @@ namespace Calvolor
 
                  string strStart = Resources.Start;
                  // A zero origin makes each label's position its top-left corner.
-                 textOrigin =
-                     new Vector2(0,
-                         0);
+                 textOrigin = Vector2.Zero;
                  // The Start prompt slides opposite to the panels: right while sliding on, left
                  // while sliding off.
                  Vector2 StartPos =
@@ -471,9 +469,7 @@ namespace Calvolor
 
                 // BACK BUTTON - MAIN MENU
                  string strMainMenu = Resources.MainMenu;
-                 textOrigin =
-                     new Vector2(0,
-                         0);
+                 textOrigin = Vector2.Zero;
                  // The Main Menu prompt uses the same layout as Start, 380 px further right.
                  StartPos =
                  new Vector2(
@@ -505,9 +501,7 @@ namespace Calvolor
                  // BUTTON A - JOIN GAME!
                  string strJoin = Resources.Join;
                  string strLeave = Resources.Leave;
-                 textOrigin =
-                     new Vector2(0,
-                         0);
+                 textOrigin = Vector2.Zero;
 
                  // The Join and Leave prompts are stacked 80 px apart and slide vertically instead
                  // of sideways.

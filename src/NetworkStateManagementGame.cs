@@ -142,8 +142,7 @@ namespace Calvolor
 
             // Create Highscore component
             NetworkSessionProperties hsprop = new NetworkSessionProperties( );
-            // By value, index 0 is SessionProperty.GameMode and 1 is GameMode.Scoring.
-            hsprop[ 0 ] = 1;
+            hsprop[ (int)SessionProperty.GameMode ] = (int)GameMode.Scoring;
             HighscoreComponent hs = new HighscoreComponent( this, hsprop, "Relic Raider" );
             Components.Add( hs );
 

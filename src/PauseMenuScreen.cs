@@ -198,7 +198,7 @@ namespace Calvolor
 
             spriteBatch.Draw(NetworkStateManagementGame.Global.screenManager.gradientTexture,
                menuborder,
-                new Color(255, 255, 255, 255));
+                Color.White);
 
 
             // Draw each menu entry in turn.

@@ -54,43 +54,43 @@ namespace Calvolor
             type = t;
             switch (type)
             {
-                case 2:
+                case (int)World.UnlockTypes.exitUnlocked:
                     title = "Exit Unlocked";
                     message = Resources.UnlockedExit;
                     break;
-                case 1:
+                case (int)World.UnlockTypes.keyUnlocked:
                     title = "Key Unlocked";
                     message = Resources.UnlockedKey;
                     break;
-                case 4:
+                case (int)World.UnlockTypes.relicUnlocked:
                     title = "Relic Unlocked";
                     message = Resources.UnlockedRelic;
                     break;
-                case 32:
+                case (int)World.UnlockTypes.scrollUnlocked:
                     title = "Scroll Unlocked";
                     message = Resources.UnlockedScroll;
                     break;
-                case 64:
+                case (int)World.UnlockTypes.baddyUnlocked:
                     title = "Guardian Unlocked";
                     message = Resources.UnlockedGuardian;
                     break;
-                case 128:
+                case (int)World.UnlockTypes.snakeUnlocked:
                     title = "Snake Unlocked";
                     message = Resources.UnlockedSnake;
                     break;
-                case 256:
+                case (int)World.UnlockTypes.batUnlocked:
                     title = "Bat Unlocked";
                     message = Resources.UnlockedBat;
                     break;
-                case 512:
+                case (int)World.UnlockTypes.crocUnlocked:
                     title = "Crocodile Unlocked";
                     message = Resources.UnlockedCroc;
                     break;
-                case 1024:
+                case (int)World.UnlockTypes.bikiniUnlocked:
                     title = "Tourist Unlocked";
                     message = Resources.UnlockedBikini;
                     break;
-                case 2048:
+                case (int)World.UnlockTypes.laraUnlocked:
                     title = "Dr Jones Unlocked";
                     message = Resources.UnlockedLara;
                     break;
@@ -126,34 +126,34 @@ namespace Calvolor
 
             switch (type)
             {
-                case 2:
+                case (int)World.UnlockTypes.exitUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_exit");
                     break;
-                case 1:
+                case (int)World.UnlockTypes.keyUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_key");
                     break;
-                case 4:
+                case (int)World.UnlockTypes.relicUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_relic");
                     break;
-                case 32:
+                case (int)World.UnlockTypes.scrollUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_scroll");
                     break;
-                case 64:
+                case (int)World.UnlockTypes.baddyUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_guardian");
                     break;
-                case 512:
+                case (int)World.UnlockTypes.crocUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_croc");
                     break;
-                case 256:
+                case (int)World.UnlockTypes.batUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_bat");
                     break;
-                case 128:
+                case (int)World.UnlockTypes.snakeUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_snake");
                     break;
-                case 1024:
+                case (int)World.UnlockTypes.bikiniUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_bikini");
                     break;
-                case 2048:
+                case (int)World.UnlockTypes.laraUnlocked:
                     picture = content.Load<Texture2D>("sprites/ui/unlocked_lara");
                     break;
 

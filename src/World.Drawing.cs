@@ -137,7 +137,7 @@ namespace Calvolor
                             }
                             else
                             {
-                                spriteBatch.Draw(museumTiles[0], rectangle, Color.White);
+                                spriteBatch.Draw(museumTiles[Constants.TILE_FLOOR], rectangle, Color.White);
                             }
 
                             for (int x = 0; x < 64; x++ )
@@ -173,7 +173,7 @@ namespace Calvolor
                             spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
                             spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
                             //Draw Dot
-                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 1]);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_DOT], rectangle, colorTable[current_map[k * width + i] - 1]);
 
                             rectangle.Width = (int)(80 * scaleMultiplier);
                             rectangle.Height = (int)(64 * scaleMultiplier);
@@ -195,7 +195,7 @@ namespace Calvolor
                             spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
                             spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
                             //Draw Dot
-                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 11]);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_DOT], rectangle, colorTable[current_map[k * width + i] - 11]);
 
                             rectangle.Width = (int)(80 * scaleMultiplier);
                             rectangle.Height = (int)(64 * scaleMultiplier);
@@ -217,7 +217,7 @@ namespace Calvolor
                             spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
                             spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
                             //Draw Dot
-                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 21]);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_DOT], rectangle, colorTable[current_map[k * width + i] - 21]);
 
                             rectangle.Width = (int)(80 * scaleMultiplier);
                             rectangle.Height = (int)(64 * scaleMultiplier);
@@ -239,7 +239,7 @@ namespace Calvolor
                             spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
                             spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
                             //Draw Dot
-                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 41]);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_DOT], rectangle, colorTable[current_map[k * width + i] - 41]);
 
                             rectangle.Width = (int)(80 * scaleMultiplier);
                             rectangle.Height = (int)(64 * scaleMultiplier);
@@ -261,7 +261,7 @@ namespace Calvolor
                             spriteBatch.Draw(sandTexture, rectangle, floorSourceRect, Color.Gray);
                             spriteBatch.Draw(floorTileOverlay, rectangle, Color.White);
                             //Draw Dot
-                            spriteBatch.Draw(tileTexList[1], rectangle, colorTable[current_map[k * width + i] - 51]);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_DOT], rectangle, colorTable[current_map[k * width + i] - 51]);
 
                             rectangle.Width = (int)(80 * scaleMultiplier);
                             rectangle.Height = (int)(64 * scaleMultiplier);
@@ -270,19 +270,19 @@ namespace Calvolor
 
                         if (current_map[k * width + i] == 100)
                         {
-                            spriteBatch.Draw(tileTexList[2], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_EMPTY], rectangle, Color.White);
                         }
 
                         if (current_map[k * width + i] == 150)
                         {
-                            spriteBatch.Draw(tileTexList[2], rectangle, Color.BurlyWood);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_EMPTY], rectangle, Color.BurlyWood);
                         }
 
 
                         // Vase
-                        if (current_map[k * width + i] == 200)
+                        if (current_map[k * width + i] == (int)RoomTypes.KeyRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.White);
 
                             if (current_map[(k - 2) * width + i + 2] == 31)
                             {
@@ -301,9 +301,9 @@ namespace Calvolor
                         }
 
                         // Vase
-                        if (current_map[k * width + i] == 300)
+                        if (current_map[k * width + i] == (int)RoomTypes.MummyRoom)
                         {
-                            spriteBatch.Draw(tileTexList[4], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_MUMMY], rectangle, Color.White);
                             if (timeRelic > 0)
                             {
                                 rectangle.Y -= (int)(32 * scaleMultiplier);
@@ -320,9 +320,9 @@ namespace Calvolor
                         }
 
                         // Vase
-                        if (current_map[k * width + i] == 400)
+                        if (current_map[k * width + i] == (int)RoomTypes.ScrollRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.White);
                             if (timeScroll > 0)
                             {
                                 rectangle.Y -= (int)(32 * scaleMultiplier);
@@ -339,22 +339,22 @@ namespace Calvolor
                         }
 
 
-                        if (current_map[k * width + i] == 701 ||
-                            current_map[k * width + i] == 702)
+                        if (current_map[k * width + i] == (int)RoomTypes.BonusLifeRoom ||
+                            current_map[k * width + i] == (int)RoomTypes.AnkhRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.White);
                         }
 
                         // Exit
-                        if (current_map[k * width + i] == 500)
+                        if (current_map[k * width + i] == (int)RoomTypes.ExitRoom)
                         {
                             if (unlocked == 2)
                             {
-                                spriteBatch.Draw(tileTexList[8], rectangle, Color.White);
+                                spriteBatch.Draw(tileTexList[Constants.TILE_HIDDENEXIT], rectangle, Color.White);
                             }
                             else
                             {
-                                spriteBatch.Draw(tileTexList[7], rectangle, Color.White);
+                                spriteBatch.Draw(tileTexList[Constants.TILE_EXIT], rectangle, Color.White);
                             }
                             if (timeExit > 0 || unlocked >= 1)
                             {
@@ -389,9 +389,9 @@ namespace Calvolor
                         }
 
                         // Top Switch
-                        if (current_map[k * width + i] == 600)
+                        if (current_map[k * width + i] == (int)RoomTypes.TreasureRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.White);
 
                             // Treasure
                             Rectangle treasureRect = new Rectangle();
@@ -415,24 +415,24 @@ namespace Calvolor
                                 treasureRect, Color.White);
                         }
 
-                        if (current_map[k * width + i] == 700)
+                        if (current_map[k * width + i] == (int)RoomTypes.BaddyRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.White);
                         }
 
-                        if (current_map[k * width + i] == 703)
+                        if (current_map[k * width + i] == (int)RoomTypes.LaraRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.White);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.White);
                         }
 
-                        if (current_map[k * width + i] == 800)
+                        if (current_map[k * width + i] == (int)RoomTypes.LifeBuyRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.Pink);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.Pink);
                         }
 
-                        if (current_map[k * width + i] == 1900)
+                        if (current_map[k * width + i] == (int)RoomTypes.LifeDropRoom)
                         {
-                            spriteBatch.Draw(tileTexList[6], rectangle, Color.Blue);
+                            spriteBatch.Draw(tileTexList[Constants.TILE_TREASURE], rectangle, Color.Blue);
                         }
                     }
                 }

@@ -507,7 +507,7 @@ namespace Calvolor
 								this.trapList[this.trapCtr].x = j;
 								this.trapList[this.trapCtr].y = i;
 								this.trapList[this.trapCtr].alive = true;
-								this.trapList[this.trapCtr].type = 7;
+								this.trapList[this.trapCtr].type = (int)Room.EntityType.SWORD;
 								this.trapCtr++;
 								if (this.trapCtr == 64)
 								{
@@ -544,7 +544,7 @@ namespace Calvolor
 				int ankhRooms = 0;
 				for (int l = 0; l < this.entlist.Count; l++)
 				{
-					if (this.entlist[l].lives == 0 && !this.entlist[l].bBaddy && this.entlist[l].type != 9)
+					if (this.entlist[l].lives == 0 && !this.entlist[l].bBaddy && this.entlist[l].type != (byte)Entity.ENTTYPE.SECONDARYHERO)
 					{
 						ankhRooms = 1;
 					}
@@ -738,7 +738,7 @@ namespace Calvolor
 
 		public void SetPath(ref World.trapTile t)
 		{
-			if (t.type == 7)
+			if (t.type == (int)Room.EntityType.SWORD)
 			{
 				t.start_y = t.y;
 				t.end_y = t.y;
@@ -807,7 +807,7 @@ namespace Calvolor
 								this.roomsUnlocked = 0;
 							}
 							int room = this.current_map[i * this.width + j];
-							if (room == 600)
+							if (room == (int)RoomTypes.TreasureRoom)
 							{
 								this.numTreasures++;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
@@ -843,37 +843,37 @@ namespace Calvolor
 									this.sfxMoney_1.Play();
 								}
 							}
-							if (room == 500)
+							if (room == (int)RoomTypes.ExitRoom)
 							{
 								this.timeExit = 5f;
 								this.current_map[(i - 1) * this.width + j + 2] = 32;
 								this.current_map[i * this.width + j + 2] = 32;
-								if ((this.bfUnlockFlags & 2) == 0)
+								if ((this.bfUnlockFlags & (int)UnlockTypes.exitUnlocked) == 0)
 								{
-									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(2), null);
-									this.bfUnlockFlags |= 2;
+									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.exitUnlocked), null);
+									this.bfUnlockFlags |= (int)UnlockTypes.exitUnlocked;
 								}
 								this.sfxDoor.Play();
 								score += 100;
 							}
-							if (room == 300 || room == 200)
+							if (room == (int)RoomTypes.MummyRoom || room == (int)RoomTypes.KeyRoom)
 							{
-								if (room == 300)
+								if (room == (int)RoomTypes.MummyRoom)
 								{
-									if ((this.bfUnlockFlags & 4) == 0)
+									if ((this.bfUnlockFlags & (int)UnlockTypes.relicUnlocked) == 0)
 									{
-										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(4), null);
-										this.bfUnlockFlags |= 4;
+										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.relicUnlocked), null);
+										this.bfUnlockFlags |= (int)UnlockTypes.relicUnlocked;
 									}
 									this.timeRelic = 5f;
 									this.sfxRelic.Play();
 								}
-								if (room == 200)
+								if (room == (int)RoomTypes.KeyRoom)
 								{
-									if ((this.bfUnlockFlags & 1) == 0)
+									if ((this.bfUnlockFlags & (int)UnlockTypes.keyUnlocked) == 0)
 									{
-										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(1), null);
-										this.bfUnlockFlags |= 1;
+										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.keyUnlocked), null);
+										this.bfUnlockFlags |= (int)UnlockTypes.keyUnlocked;
 									}
 									this.timeKey = 5f;
 									this.sfxKey.Play();
@@ -898,12 +898,12 @@ namespace Calvolor
 								}
 								this.current_map[i * this.width + j + 2] = 32;
 							}
-							if (room == 400)
+							if (room == (int)RoomTypes.ScrollRoom)
 							{
-								if ((this.bfUnlockFlags & 32) == 0)
+								if ((this.bfUnlockFlags & (int)UnlockTypes.scrollUnlocked) == 0)
 								{
-									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(32), null);
-									this.bfUnlockFlags |= 32;
+									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.scrollUnlocked), null);
+									this.bfUnlockFlags |= (int)UnlockTypes.scrollUnlocked;
 								}
 								this.timeScroll = 5f;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
@@ -916,7 +916,7 @@ namespace Calvolor
 								score += 150;
 								this.sfxRelic.Play();
 							}
-							if (room == 701)
+							if (room == (int)RoomTypes.BonusLifeRoom)
 							{
 								this.timeHeart = 5f;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
@@ -929,7 +929,7 @@ namespace Calvolor
 								score += 200;
 								this.sfxRelic.Play();
 							}
-							if (room == 702)
+							if (room == (int)RoomTypes.AnkhRoom)
 							{
 								this.timeAnkh = 5f;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
@@ -942,7 +942,7 @@ namespace Calvolor
 								score += 200;
 								this.sfxRelic.Play();
 							}
-							if (room == 700)
+							if (room == (int)RoomTypes.BaddyRoom)
 							{
 								int enemyType = this.current_map[i * this.width + j + 2] - 900;
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
@@ -958,12 +958,12 @@ namespace Calvolor
 								entity.controller = 254;
 								entity.UID = ++this.nextUID;
 								entity.type = (byte)enemyType;
-								if (entity.type != 1 && entity.type != 2 && entity.type != 5 && entity.type != 6)
+								if (entity.type != (byte)Room.EntityType.MUMMY && entity.type != (byte)Room.EntityType.SNAKE && entity.type != (byte)Room.EntityType.BAT && entity.type != (byte)Room.EntityType.CROC)
 								{
-									if ((this.bfUnlockFlags & 1024) == 0)
+									if ((this.bfUnlockFlags & (int)UnlockTypes.bikiniUnlocked) == 0)
 									{
-										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(1024), null);
-										this.bfUnlockFlags |= 1024;
+										NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.bikiniUnlocked), null);
+										this.bfUnlockFlags |= (int)UnlockTypes.bikiniUnlocked;
 									}
 									entity.bBaddy = false;
 									entity.bBikini = true;
@@ -977,42 +977,42 @@ namespace Calvolor
 									this.numBaddies++;
 									switch (entity.type)
 									{
-									case 1:
+									case (byte)Room.EntityType.MUMMY:
 									{
-										if ((this.bfUnlockFlags & 64) == 0)
+										if ((this.bfUnlockFlags & (int)UnlockTypes.baddyUnlocked) == 0)
 										{
-											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(64), null);
-											this.bfUnlockFlags |= 64;
+											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.baddyUnlocked), null);
+											this.bfUnlockFlags |= (int)UnlockTypes.baddyUnlocked;
 										}
 										this.sfxMummy.Play();
 										break;
 									}
-									case 2:
+									case (byte)Room.EntityType.SNAKE:
 									{
-										if ((this.bfUnlockFlags & 128) == 0)
+										if ((this.bfUnlockFlags & (int)UnlockTypes.snakeUnlocked) == 0)
 										{
-											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(128), null);
-											this.bfUnlockFlags |= 128;
+											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.snakeUnlocked), null);
+											this.bfUnlockFlags |= (int)UnlockTypes.snakeUnlocked;
 										}
 										this.sfxSnake.Play();
 										break;
 									}
-									case 5:
+									case (byte)Room.EntityType.BAT:
 									{
-										if ((this.bfUnlockFlags & 256) == 0)
+										if ((this.bfUnlockFlags & (int)UnlockTypes.batUnlocked) == 0)
 										{
-											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(256), null);
-											this.bfUnlockFlags |= 256;
+											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.batUnlocked), null);
+											this.bfUnlockFlags |= (int)UnlockTypes.batUnlocked;
 										}
 										this.sfxBat.Play();
 										break;
 									}
-									case 6:
+									case (byte)Room.EntityType.CROC:
 									{
-										if ((this.bfUnlockFlags & 512) == 0)
+										if ((this.bfUnlockFlags & (int)UnlockTypes.crocUnlocked) == 0)
 										{
-											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(512), null);
-											this.bfUnlockFlags |= 512;
+											NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.crocUnlocked), null);
+											this.bfUnlockFlags |= (int)UnlockTypes.crocUnlocked;
 										}
 										this.sfxMummy.Play();
 										break;
@@ -1024,12 +1024,12 @@ namespace Calvolor
 								entity.bNew = true;
 								this.entlist.Add(entity);
 							}
-							if (room == 703)
+							if (room == (int)RoomTypes.LaraRoom)
 							{
-								if ((this.bfUnlockFlags & 2048) == 0)
+								if ((this.bfUnlockFlags & (int)UnlockTypes.laraUnlocked) == 0)
 								{
-									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen(2048), null);
-									this.bfUnlockFlags |= 2048;
+									NetworkStateManagementGame.Global.screenManager.AddScreen(new UnlockedScreen((int)UnlockTypes.laraUnlocked), null);
+									this.bfUnlockFlags |= (int)UnlockTypes.laraUnlocked;
 								}
 								this.current_map[(i - 2) * this.width + j + 1] = 32;
 								this.current_map[(i - 2) * this.width + j + 2] = 32;
@@ -1044,7 +1044,7 @@ namespace Calvolor
 								entity2.UID = ++this.nextUID;
 								entity2.bBaddy = false;
 								entity2.bBikini = false;
-								entity2.type = 9;
+								entity2.type = (byte)Entity.ENTTYPE.SECONDARYHERO;
 								entity2.dotNumber = 5;
 								entity2.score = 0;
 								entity2.lives = 5;
@@ -1065,7 +1065,7 @@ namespace Calvolor
 								entity2.pathfinder.Squares[(int)entity2.Location.X / 160, (int)(entity2.Location.Y + 160f) / 160].ContentCode = SquareContent.Hero;
 								entity2.targetx = (int)entity2.Location.X / 160;
 								entity2.targety = (int)(entity2.Location.Y + 160f) / 160;
-								entity2.Input = 4;
+								entity2.Input = (int)Hero.Input.HeroInput.Up;
 								entity2.pathfinder.Pathfind();
 								entity2.pathfinder.HighlightPath();
 								entity2.state = 1;
